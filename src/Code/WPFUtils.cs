@@ -1,0 +1,26 @@
+using System;
+using ToolsExcel = Microsoft.Office.Tools.Excel;
+using System.Windows.Interop;
+using System.Windows;
+
+namespace ExcelAddIn1.Code
+{
+    public class WPFUtils
+    {
+        /// <summary>
+        /// Sets Excel's main window as the owner, then centres the dialog on the primary screen.
+        /// Width and Height must be explicit numbers, because their default NaN gives NaN
+        /// positions.
+        /// </summary>
+        public static void CenterWpfWindowInExcel(Window wpfDialog)
+        {
+            var wih = new WindowInteropHelper(wpfDialog);
+            wih.Owner = new IntPtr(Globals.ExDEGAAddIn.Application.Hwnd);
+            double screenwid = SystemParameters.PrimaryScreenWidth;
+            double screenhit = SystemParameters.PrimaryScreenHeight;
+            wpfDialog.WindowStartupLocation = WindowStartupLocation.Manual;
+            wpfDialog.Left = (screenwid - wpfDialog.Width) / 2;
+            wpfDialog.Top = (screenhit - wpfDialog.Height) / 2;
+        }
+    }
+}

@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using Syncfusion.UI.Xaml.Grid;
+
+namespace ExcelAddIn1.Control
+{
+    /// <summary>
+    /// DataFilter.xaml에 대한 상호 작용 논리
+    /// </summary>
+    public partial class DataFilter : UserControl
+    {
+        RepeatButton upbutton = null;
+        RepeatButton downbutton = null;
+
+        string taxnomyType = string.Empty;
+
+        public DataFilter()
+        {
+            InitializeComponent();
+        }
+
+        private void OnAdvancedFilterTool_Click(object sender, RoutedEventArgs e)
+        {
+
+        }
+
+        private void OnGeneCategoryGraph_Click(object sender, RoutedEventArgs e)
+        {
+            Globals.ExDEGAAddIn.CurrentReport.UserInfo.DataFilterViewModel?.OpenGeneCategoryGraph(this.taxnomyType);
+        }
+
+        private void OnUpDown_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+
+        }
+
+        private void OnUpDown_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+        {
+
+        }
+
+        private void upbutton_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            ViewModel.DataFilterViewModel dataFilterViewModel = Globals.ExDEGAAddIn.CurrentReport.UserInfo.DataFilterViewModel;
+
+            RepeatButton repb = sender as RepeatButton;
+            List<float> pList = new List<float>() { 0.001f, 0.005f, 0.01f, 0.05f, 0.1f, 0.5f, 1.0f };
+            if (repb.Name == "upbutton")
+            {
+                int index = pList.IndexOf(dataFilterViewModel.pValue);
+                index = Math.Min(index + 1, pList.Count - 1);
+                dataFilterViewModel.pValue = pList[index];
+            }
+            else
+            {
+                int index = pList.IndexOf(dataFilterViewModel.pValue);
+                index = Math.Max(index - 1, 0);
+                dataFilterViewModel.pValue = pList[index];
+            }
+        }
+
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+
+
+        }
+
+        private void DataGrid_SelectionChanged(object sender, GridSelectionChangedEventArgs e)
+        {
+
+        }
+
+        private void comboBox_SelectionChanged(object sender,SelectionChangedEventArgs e)
+        {
+            ViewModel.DataFilterViewModel dataFilterViewModel = Globals.ExDEGAAddIn.CurrentReport.UserInfo.DataFilterViewModel;
+
+            ComboBoxItem selectedItem = (ComboBoxItem)ComboBox1.SelectedItem;
+            taxnomyType = selectedItem.Content.ToString();
+            dataFilterViewModel.TaxoName = taxnomyType;
+        }
+    }
+}
