@@ -36,7 +36,7 @@ namespace ExcelAddIn1
         protected List<string> selectSampleList = new List<string>();        
         protected List<string> selectGeneGroupList = new List<string>();
         protected bool isOpenSuccessed = false;
-        public Dictionary<string, GeneGroupInfo> geneGroupDict = new Dictionary<string, GeneGroupInfo>();
+        public Dictionary<string, GeneGroupInfo_meta> geneGroupDict = new Dictionary<string, GeneGroupInfo_meta>();
         public BaseReport_meta(ReportInfo ri)
         {
             this.ri = ri;
@@ -456,7 +456,7 @@ namespace ExcelAddIn1
                     {
                         try
                         {
-                            GeneGroupInfo ggi = JsonConvert.DeserializeObject<GeneGroupInfo>(json);
+                            GeneGroupInfo_meta ggi = JsonConvert.DeserializeObject<GeneGroupInfo_meta>(json);
                             // Add throws on a duplicate key. The catch shows that error and the
                             // first entry for that key stays in place.
                             geneGroupDict.Add(goKey, ggi);
@@ -480,7 +480,7 @@ namespace ExcelAddIn1
             // Only the dictionary keys are stored as the group list. Groups whose JSON failed to
             // load are therefore dropped from the list on the next save.
             ExcelUtils.SetProperties(Sheet, "GeneGroupList", JsonConvert.SerializeObject(geneGroupDict.Keys));
-            foreach(KeyValuePair<string, GeneGroupInfo> kv in geneGroupDict)
+            foreach(KeyValuePair<string, GeneGroupInfo_meta> kv in geneGroupDict)
             {
                 ri.SetProperties(kv.Key, JsonConvert.SerializeObject(kv.Value));
             }
@@ -501,7 +501,7 @@ namespace ExcelAddIn1
         {
             return geneGroupDict.ContainsKey(addGroupName);
         }
-        public virtual bool AddGeneGroup(string groupName, GeneGroupInfo data)
+        public virtual bool AddGeneGroup(string groupName, GeneGroupInfo_meta data)
         {
 
             return false;
@@ -514,11 +514,11 @@ namespace ExcelAddIn1
                 geneGroupDict.Remove(groupName);
             }
         }
-        public GeneGroupInfo GetGeneGroup(string groupName)
+        public GeneGroupInfo_meta GetGeneGroup(string groupName)
         {
             if (geneGroupDict.ContainsKey(groupName))
             {
-                return geneGroupDict[groupName] as GeneGroupInfo;
+                return geneGroupDict[groupName] as GeneGroupInfo_meta;
             }
 
             return null;

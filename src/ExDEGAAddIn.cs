@@ -90,6 +90,25 @@ namespace ExcelAddIn1 {
 
         private DataTable orign_Data;
 
+        private Dictionary<int, Microsoft.Office.Tools.CustomTaskPane> paneDict = new Dictionary<int, Microsoft.Office.Tools.CustomTaskPane>();
+
+        /// <summary>
+        /// Run by the start dialog: builds the report of the opened workbook, updates a report of
+        /// an older layout first, reads its data and registers it under the workbook's name. The
+        /// report sheet then refuses changes.
+        /// </summary>
+        public void OnExDEGAStart()
+        {
+            BaseReport_meta report = ReportFactory.Create(OpenReportInfo);
+            if (!OpenReportInfo.IsLUVCheck())
+            {
+                new MetaGenomUpdater(report).Make();
+            }
+            orign_Data = report.GenerateReportData();
+            AddReport(OpenReportInfo.Workbook.Name, report);
+            report.Sheet.Change += OnSheet_Change;
+        }
+
         [Obsolete]
         private Excel.Workbook tmp = null;
 
@@ -294,6 +313,39 @@ namespace ExcelAddIn1 {
             
                 
         }
+        private void ThisAddIn_Startup(object sender, System.EventArgs e)
+        {
+            Application.WorkbookOpen += OnApplication_WorkbookOpen;
+            Application.WorkbookActivate += OnApplication_WorkbookActivate;
+            Application.SheetActivate += SelectedSheet;
+            Application.WorkbookBeforeSave += Application_WorkbookBeforeSave;
+            Application.WorkbookAfterSave += Application_WorkbookAfterSave;
+            Application.WorkbookBeforeClose += Application_WorkbookBeforeClose;
+            Application.AfterCalculate += Application_AfterCalculate;
+            Application.SheetBeforeRightClick += Application_SheetBeforeRightClick;
+
+            Monitor = new ExcelAddIn1.Code.WorkbookClosedMonitor(Application);
+            Monitor.WorkbookClosed += OnApplication_WorkbookClosed;
+
+            DefineShortcutMenu();
+            writeToText.Click += writeToText_Click;
+        }
+
+        private void ThisAddIn_Shutdown(object sender, System.EventArgs e)
+        {
+            writeToText.Click -= writeToText_Click;
+            Monitor.WorkbookClosed -= OnApplication_WorkbookClosed;
+
+            Application.WorkbookOpen -= OnApplication_WorkbookOpen;
+            Application.WorkbookActivate -= OnApplication_WorkbookActivate;
+            Application.SheetActivate -= SelectedSheet;
+            Application.WorkbookBeforeSave -= Application_WorkbookBeforeSave;
+            Application.WorkbookAfterSave -= Application_WorkbookAfterSave;
+            Application.WorkbookBeforeClose -= Application_WorkbookBeforeClose;
+            Application.AfterCalculate -= Application_AfterCalculate;
+            Application.SheetBeforeRightClick -= Application_SheetBeforeRightClick;
+        }
+
         #region VSTO에서 생성한 코드
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace ExcelAddIn1
     {
         public static string Title = "MetaGenome Report";
 
-        public MetaGenomUpdater(BaseReport report)
+        public MetaGenomUpdater(BaseReport_meta report)
         {
             this.report = report;
             oReportSheet = report.Sheet;

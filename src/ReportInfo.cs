@@ -6,9 +6,9 @@ using Excel = Microsoft.Office.Interop.Excel;
 
 namespace ExcelAddIn1
 {
-    public enum ReportType { UnKnown, BASIC, STANDARD, COMPACT, TEST }
+    public enum ReportType { UnKnown, BASIC, STANDARD, COMPACT, TEST, SingleCell }
     // Add new types here
-    public enum AnalysisType { UnKnown, MetaGenome, Food, Food3, Personal, SuperBrand, ADVANCED }
+    public enum AnalysisType { UnKnown, MetaGenome, Food, Food3, Personal, SuperBrand, ADVANCED, Extra, Repeat, Repeat_One, Repeat_Two }
     
     /// <summary>
     /// Factory class for Report

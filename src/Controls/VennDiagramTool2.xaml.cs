@@ -6,6 +6,7 @@ using System.Data;
 using Microsoft.Office.Interop.Excel;
 using System.Windows;
 using System.ComponentModel;
+using ExcelAddIn1.Models;
 
 namespace ExcelAddIn1.Controls
 {

@@ -79,7 +79,7 @@ namespace ExcelAddIn1.Reports.Version3
                         // lands here too.
                         try
                         {
-                            var result = JsonConvert.DeserializeObject<GeneGroupInfo>(data2);
+                            var result = JsonConvert.DeserializeObject<GeneGroupInfo_meta>(data2);
                             geneGroupDict.Add(t, result);
                         }
                         catch (Exception e)
@@ -99,7 +99,7 @@ namespace ExcelAddIn1.Reports.Version3
             // its own name, mirroring how GenerateReportData reads them.
             ExcelUtils.SetProperties(this.Sheet, "GeneGroupList", JsonConvert.SerializeObject(geneGroupDict.Keys));
 
-            foreach (KeyValuePair<string, GeneGroupInfo> t in geneGroupDict)
+            foreach (KeyValuePair<string, GeneGroupInfo_meta> t in geneGroupDict)
             {
                 this.ri.SetProperties(t.Key, JsonConvert.SerializeObject(t.Value));
             }
@@ -119,7 +119,7 @@ namespace ExcelAddIn1.Reports.Version3
         }
 
 
-        public override bool AddGeneGroup(string groupName, GeneGroupInfo data)
+        public override bool AddGeneGroup(string groupName, GeneGroupInfo_meta data)
         {
             // Names are unique, so adding an existing name returns false and leaves the stored
             // group unchanged.
