@@ -36,6 +36,40 @@ namespace ExcelAddIn1.Tests
             }
         }
 
+        /// <summary>
+        /// Runs the action, closing each WinForms message box it shows, as a user clicking it away;
+        /// gives the texts of the boxes shown.
+        /// </summary>
+        public static List<string> ClosingMessageBoxes(System.Action action)
+        {
+            var shown = new List<string>();
+            var timer = new System.Windows.Forms.Timer() { Interval = 20 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms)
+                {
+                    if (form.GetType().Name == "MessageBoxForm")
+                    {
+                        var text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                        shown.Add(text?.GetValue(form) as string);
+                        form.Close();
+                        break;
+                    }
+                }
+            };
+            timer.Start();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                timer.Stop();
+                timer.Dispose();
+            }
+            return shown;
+        }
+
         /// <summary>Writes a workbook file of these sheets and opens it in the stand-in.</summary>
         public static Excel.Workbook Open(string name, params Sheet[] sheets)
         {
