@@ -31,7 +31,7 @@ namespace ExcelAddIn1
             {
                 using (WebClient webClient = new WebClient())
                 {
-                    webClient.DownloadFile(urlInfo, directoryPath + "version.info"); // 원격지의 version 파일 다운로드
+                    webClient.DownloadFile(Properties.Settings.Default.UpdateInfoUrl, directoryPath + "version.info"); // 원격지의 version 파일 다운로드
                     newVersion = File.ReadAllText(directoryPath + "version.info");
 
                     if (newVersion.CompareTo(current) > 0)

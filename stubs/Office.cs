@@ -196,11 +196,13 @@ namespace Microsoft.Office.Tools
             FinishInitialization();
         }
 
-        /// <summary>Builds the add-in's ribbons, as Office does when it first shows the ribbon.</summary>
-        public void LoadRibbons()
+        /// <summary>Builds the add-in's ribbons, as Office does when it first shows the ribbon, and gives them.</summary>
+        public Microsoft.Office.Tools.Ribbon.IRibbonExtension[] LoadRibbons()
         {
-            foreach (var ribbon in CreateRibbonObjects())
+            var ribbons = CreateRibbonObjects();
+            foreach (var ribbon in ribbons)
                 factory.GetRibbonFactory().Register(ribbon);
+            return ribbons;
         }
 
         public void Unload()

@@ -12,5 +12,19 @@ namespace ExcelAddIn1.Properties {
                 return defaultInstance;
             }
         }
+
+        /// <summary>
+        /// Where the update check downloads version.info from.
+        /// </summary>
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute(global::ExcelAddIn1.ExDEGAUpdater.urlInfo)]
+        public string UpdateInfoUrl {
+            get {
+                return ((string)(this["UpdateInfoUrl"]));
+            }
+            set {
+                this["UpdateInfoUrl"] = value;
+            }
+        }
     }
 }
