@@ -334,8 +334,12 @@ namespace Microsoft.Office.Tools.Excel
         public Microsoft.Office.Tools.CustomTaskPaneCollection CreateCustomTaskPaneCollection(IServiceProvider serviceProvider, object hostItemProvider,
             string primaryCookie, string identifier, object containerComponent)
         {
-            return new Microsoft.Office.Tools.CustomTaskPaneCollection();
+            TaskPanes = new Microsoft.Office.Tools.CustomTaskPaneCollection();
+            return TaskPanes;
         }
+
+        /// <summary>The task panes of the add-in, as the host shows them.</summary>
+        public Microsoft.Office.Tools.CustomTaskPaneCollection TaskPanes { get; private set; }
 
         public Microsoft.Office.Tools.SmartTagCollection CreateSmartTagCollection(IServiceProvider serviceProvider, object hostItemProvider,
             string primaryCookie, string identifier, object containerComponent)
