@@ -64,6 +64,8 @@ namespace Syncfusion.UI.Xaml.Grid
             get { return GetValue(ItemsSourceProperty); }
             set { SetValue(ItemsSourceProperty, value); }
         }
+
+        public bool AllowEditing { get; set; }
     }
 
     public class GridSelectionChangedEventArgs : EventArgs
@@ -121,6 +123,8 @@ namespace Syncfusion.UI.Xaml.Charts
             set { SetValue(ItemsSourceProperty, value); }
         }
 
+        public string XBindingPath { get; set; }
+        public string YBindingPath { get; set; }
         public ChartColorModel ColorModel { get; set; }
         public Brush Interior { get; set; }
     }

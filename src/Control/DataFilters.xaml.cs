@@ -46,7 +46,7 @@ namespace ExcelAddIn1.Control
 
         private void upbutton_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-            ViewModel.DataFilterViewModel dataFilterViewModel = Globals.ExDEGAAddIn.CurrentReport.UserInfo.DataFilterViewModel;
+            ViewModel.DataFiltersViewModel dataFilterViewModel = Globals.ExDEGAAddIn.CurrentReport.UserInfo.DataFiltersViewModel;
 
             RepeatButton repb = sender as RepeatButton;
             List<float> pList = new List<float>() { 0.001f, 0.005f, 0.01f, 0.05f, 0.1f, 0.5f, 1.0f };

@@ -63,6 +63,8 @@ namespace ExcelAddIn1.Controls
         {
             ComboBoxItem item = null;
             IReportInfo info = report as IReportInfo;
+            GeneGraphTitle = (report as IReportInfo_meta)?.GeneGraphTitle;
+            OnPropertyChanged("GeneGraphTitle");
 
         }
 
@@ -217,6 +219,7 @@ namespace ExcelAddIn1.Controls
         private void Button_Click(object sender, RoutedEventArgs e)
         {
              ExcelAddIn1.Control.GenePatternPage Page = new ExcelAddIn1.Control.GenePatternPage();
+             Page.Show();
 
         }
 
