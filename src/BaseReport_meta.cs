@@ -343,13 +343,16 @@ namespace ExcelAddIn1
 
         public void AddSelectGeneGroup(string goName)
         {
+            selectGeneGroupList.Add(goName);
         }
 
         public void DelSelectGeneGroup(string goName)
         {
+            selectGeneGroupList.Remove(goName);
         }
         public void RemoveAllSelectGeneGroup()
         {
+            selectGeneGroupList.Clear();
         }
 
         #endregion

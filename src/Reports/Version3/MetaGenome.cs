@@ -116,11 +116,11 @@ namespace ExcelAddIn1.Reports.Version3
                 {
                     reportsItems.ForEach((t) =>
                     {
-                        // Each group term opens a parenthesis that is never closed here, while
-                        // only one ")" follows the "_W" test.
+                        // Each group term opens a parenthesis, and one ")" per group follows
+                        // the "_W" test.
                         expression += "([" + t + "_AVRA] >= " + RelativeAbundance.ToString() + "AND";
                     });
-                    expression += "[" + sample + "_W] >=" + w.ToString() + ")";
+                    expression += "[" + sample + "_W] >=" + w.ToString() + new String(')', reportsItems.Count);
                     return "(" + expression + ")";
                 }
             }

@@ -135,7 +135,12 @@ namespace ExcelAddIn1.Reports.Version3
             }
         }
 
-        public override String GetSignificantExpression(String sample, float upfold, float dnfold, FeatureType featureType)
+        /// <summary>
+        /// The fold-change test of a sample against the feature count cutoffs. Not an override of
+        /// GetSignificantExpression: a report type overrides that with its own test (MetaGenome:
+        /// relative abundance), while Update filters by fold change.
+        /// </summary>
+        protected String GetFeatureExpression(String sample, float upfold, float dnfold, FeatureType featureType)
         {
             String result = String.Empty;
 
@@ -193,7 +198,7 @@ namespace ExcelAddIn1.Reports.Version3
                 {
                     if (!String.IsNullOrEmpty(expression))
                         expression += " AND ";
-                    expression += this.GetSignificantExpression(this.selectSampleList[0], this.UPFeatureCount, this.DNFeatureCount, featureType);
+                    expression += this.GetFeatureExpression(this.selectSampleList[0], this.UPFeatureCount, this.DNFeatureCount, featureType);
                 }
                 // With neither a sample nor a gene group selected, the whole sheet is shown. With
                 // only groups selected, the empty expression matches every row before the group
@@ -389,10 +394,9 @@ namespace ExcelAddIn1.Reports.Version3
 
             String taxon = taxonomy + "_Taxon";
 
-            // A single target (or none) replaces dtAll. With several targets, they are merged into
-            // whatever dtAll already holds, which leaves dtAll empty unless an earlier call filled
-            // it.
-            if (targetList.Count <= 1)
+            // The first target replaces dtAll, as in FilterClear, and any further targets are
+            // merged into it.
+            if (targetList.Count > 0)
             {
                 String target = targetList.FirstOrDefault();
                 DataTable dt = table.DefaultView.ToTable(true, new string[] { taxon, target });
@@ -420,7 +424,7 @@ namespace ExcelAddIn1.Reports.Version3
 
                 dtAll = newtable;
             }
-            else
+            if (targetList.Count > 1)
             {
                 targetList.ForEach(t =>
                 {
