@@ -54,8 +54,8 @@ namespace ExcelAddIn1.Controls
             // right-click on a region therefore does not also raise the background handler, and
             // each shape needs its own handler.
             mBackground.MouseRightButtonUp += new MouseButtonEventHandler(OnOpenMenu);
-            // Single-sample ellipses open cmMenuA and every overlap path opens cmMenuB. Both menus
-            // hold only "All genes", so the split only separates where each menu comes from.
+            // Single-sample ellipses open cmMenuA (all, up and down genes) and every overlap path
+            // opens cmMenuB, which adds the contra genes.
             RegionA.MouseRightButtonUp += new MouseButtonEventHandler(OnOpenMenuA);
             RegionB.MouseRightButtonUp += new MouseButtonEventHandler(OnOpenMenuA);
             RegionC.MouseRightButtonUp += new MouseButtonEventHandler(OnOpenMenuA);
