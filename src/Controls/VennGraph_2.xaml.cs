@@ -16,7 +16,7 @@ namespace ExcelAddIn1.Controls
     /// <summary>
     /// VennGraph_2.xaml の相互作用ロジック
     /// </summary>
-    public partial class VennGraph_2 : UserControl, IVennGraphController
+    public partial class VennGraph_2 : UserControl, IVennGraphController, System.ComponentModel.INotifyPropertyChanged
     {
         /// <summary>
         /// SetModel must run before any menu item is used. Every handler reads this field.
@@ -29,8 +29,8 @@ namespace ExcelAddIn1.Controls
         private Shape selectRegion = null;
 
         /// <summary>
-        /// These are bound through DataContext = this. Without change notification, values set
-        /// after the bindings have read them are not shown.
+        /// These are bound through DataContext = this. SetModel raises PropertyChanged, so values
+        /// set after the bindings have first read them are shown once a model is set.
         /// </summary>
         public System.Windows.Media.SolidColorBrush RegionAColor { get; set; }
         public System.Windows.Media.SolidColorBrush RegionBColor { get; set; }
@@ -97,6 +97,8 @@ namespace ExcelAddIn1.Controls
             return (SolidColorBrush)new BrushConverter().ConvertFrom(hexColorString); 
         }
 
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
         /// <summary>
         /// SampleNames needs at least two entries. The keys "A", "B" and "AB" must match the names
         /// left after "Region" is stripped.
@@ -124,6 +126,10 @@ namespace ExcelAddIn1.Controls
             this.AB_UpCount = model.GetUpCount("AB").ToString();
             this.AB_DnCount = model.GetDnCount("AB").ToString();
             this.AB_ContraCount = model.GetContraCount("AB").ToString();
+
+            // The bound properties, brushes included, were read when DataContext was set; an
+            // empty name tells every binding to read them again.
+            PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(string.Empty));
         }
 
         public void FilterAllRegionGenes()

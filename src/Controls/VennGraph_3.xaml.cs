@@ -16,7 +16,7 @@ namespace ExcelAddIn1.Controls
     /// <summary>
     /// VennGraph_3.xaml の相互作用ロジック
     /// </summary>
-    public partial class VennGraph_3 : UserControl, IVennGraphController
+    public partial class VennGraph_3 : UserControl, IVennGraphController, System.ComponentModel.INotifyPropertyChanged
     {        
         /// <summary>
         /// SetModel must run before any menu item is used. Every handler reads this field and calls
@@ -30,8 +30,8 @@ namespace ExcelAddIn1.Controls
         private Shape selectRegion = null;
 
         /// <summary>
-        /// These are bound through DataContext = this. They raise no change notification, so a
-        /// value set after a binding has read it never reaches the screen.
+        /// These are bound through DataContext = this. SetModel raises PropertyChanged, so values
+        /// set after the bindings have first read them are shown once a model is set.
         /// </summary>
         public System.Windows.Media.SolidColorBrush RegionAColor { get; set; }
         public System.Windows.Media.SolidColorBrush RegionBColor { get; set; }
@@ -128,6 +128,8 @@ namespace ExcelAddIn1.Controls
             return new BrushConverter().ConvertFrom(hexColorString) as SolidColorBrush;
         }
 
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
         /// <summary>
         /// SampleNames needs at least three entries, because index 2 is read. The keys used here
         /// ("A" to "ABC") must match the names left after "Region" is stripped in the click
@@ -172,6 +174,10 @@ namespace ExcelAddIn1.Controls
             this.ABC_UpCount = model.GetUpCount("ABC").ToString();
             this.ABC_DnCount = model.GetDnCount("ABC").ToString();
             this.ABC_ContraCount = model.GetContraCount("ABC").ToString();
+
+            // The bound properties, brushes included, were read when DataContext was set; an
+            // empty name tells every binding to read them again.
+            PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(string.Empty));
         }
 
         public void FilterAllRegionGenes()

@@ -14,7 +14,7 @@ namespace ExcelAddIn1.Controls
     /// <summary>
     /// VennGraph_4.xaml 的交互逻辑
     /// </summary>
-    public partial class VennGraph_4 : UserControl, IVennGraphController
+    public partial class VennGraph_4 : UserControl, IVennGraphController, System.ComponentModel.INotifyPropertyChanged
     {
         /// <summary>
         /// The model stays null until SetModel runs, and every menu handler reads it, so SetModel
@@ -46,8 +46,7 @@ namespace ExcelAddIn1.Controls
             this.InitializeComponent();
 
             // Bindings in the XAML resolve against this control's own properties. The properties
-            // are plain auto-properties with no change notification, so values set after the
-            // bindings are first read do not show on screen.
+            // are plain auto-properties; SetModel raises PropertyChanged for all of them.
             this.DataContext = this;
 
             // The region shapes are siblings of mBackground in the Grid, not its children. A
@@ -177,6 +176,8 @@ namespace ExcelAddIn1.Controls
             return (SolidColorBrush)new BrushConverter().ConvertFrom(hexColorString);
         }
 
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
         /// <summary>
         /// Copies names and counts into the bound properties. SampleNames needs at least four
         /// entries, otherwise indexing [3] throws. The region keys "A" through "ABCD" are the same
@@ -261,6 +262,10 @@ namespace ExcelAddIn1.Controls
             ABCD_UpCount = model.GetUpCount("ABCD").ToString();
             ABCD_DnCount = model.GetDnCount("ABCD").ToString();
             ABCD_ContraCount = model.GetContraCount("ABCD").ToString();
+
+            // The bound properties, brushes included, were read when DataContext was set; an
+            // empty name tells every binding to read them again.
+            PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(string.Empty));
         }
 
         public void FilterAllRegionGenes()
