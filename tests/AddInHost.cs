@@ -101,9 +101,15 @@ namespace ExcelAddIn1.Tests
                 headers.Add(s + "_RA");
                 headers.Add(s + "_FC");
             }
+            return Report(version, samples, headers.ToArray(), headers.ToArray(), rows);
+        }
+
+        /// <summary>The same with the table's columns and the sheet's header row given.</summary>
+        public static Sheet Report(string version, string[] samples, string[] columns, string[] sheetHeaders, object[][] rows)
+        {
             var sheet = new Sheet { Name = "Report" };
-            sheet.Cells.Add(headers.Select((h, i) => (object)(i == 0 ? "Report" : null)).ToList());
-            sheet.Cells.Add(headers.Cast<object>().ToList());
+            sheet.Cells.Add(columns.Select((h, i) => (object)(i == 0 ? "Report" : null)).ToList());
+            sheet.Cells.Add(sheetHeaders.Cast<object>().ToList());
             foreach (var row in rows)
                 sheet.Cells.Add(row.ToList());
             var p = sheet.CustomProperties;
@@ -116,10 +122,22 @@ namespace ExcelAddIn1.Tests
             p["GeneGroupList"] = "[]";
             p["GeneGroupCompareList"] = "[]";
             p["Feature Count"] = "2";
-            p["DataHeaders"] = JsonConvert.SerializeObject(headers);
-            for (int c = 0; c < headers.Count; c++)
-                p[headers[c]] = JsonConvert.SerializeObject(rows.Select(r => r[c]));
+            p["DataHeaders"] = JsonConvert.SerializeObject(columns);
+            for (int c = 0; c < columns.Length; c++)
+                p[columns[c]] = JsonConvert.SerializeObject(rows.Select(r => r[c]));
             return sheet;
+        }
+
+        /// <summary>Opens the report workbook, reads its report and registers it: the current report.</summary>
+        public static BaseReport_meta OpenReport(string name, Sheet sheet)
+        {
+            var wb = Open(name, sheet);
+            var info = new ReportInfo(wb);
+            info.IsLORDALOR();
+            var report = ReportFactory.Create(info);
+            report.GenerateReportData();
+            AddIn.AddReport(wb.Name, report);
+            return report;
         }
     }
 }

@@ -26,30 +26,10 @@ namespace ExcelAddIn1.Tests
         /// <summary>Opens a report workbook of <see cref="Rows"/> and registers its read report.</summary>
         internal static MetaGenome Open()
         {
-            var sheet = new AddInHost.Sheet { Name = "Report" };
-            sheet.Cells.Add(Columns.Select((c, i) => (object)(i == 0 ? "Report" : null)).ToList());
-            sheet.Cells.Add(Columns.Select(c => (object)(c == "#ASV" ? "ASV" : c.Replace("_Taxon", ""))).ToList());
-            sheet.Cells.AddRange(Rows.Select(r => r.ToList()));
-            var p = sheet.CustomProperties;
-            p["Company"] = "lordalor";
-            p["SheetID"] = "Report";
-            p["Version"] = "4.0";
-            p["ReportType"] = "STANDARD";
-            p["AnalysisType"] = "MetaGenome";
-            p["SampleList"] = "[\"S1\",\"S2\"]";
-            p["GeneGroupList"] = "[]";
-            p["GeneGroupCompareList"] = "[\"All\",\"A/B\"]";
-            p["Feature Count"] = "2";
-            p["DataHeaders"] = JsonConvert.SerializeObject(Columns);
-            for (int c = 0; c < Columns.Length; c++)
-                p[Columns[c]] = JsonConvert.SerializeObject(Rows.Select(r => r[c]));
-            var wb = AddInHost.Open("metagenome.json", sheet);
-            var info = new ReportInfo(wb);
-            info.IsLORDALOR();
-            var report = (MetaGenome)ReportFactory.Create(info);
-            report.GenerateReportData();
-            AddInHost.AddIn.AddReport(wb.Name, report);
-            return report;
+            var sheet = AddInHost.Report("4.0", new[] { "S1", "S2" }, Columns,
+                Columns.Select(c => c == "#ASV" ? "ASV" : c.Replace("_Taxon", "")).ToArray(), Rows);
+            sheet.CustomProperties["GeneGroupCompareList"] = "[\"All\",\"A/B\"]";
+            return (MetaGenome)AddInHost.OpenReport("metagenome.json", sheet);
         }
 
         /// <summary>The IDs of the data rows the sheet shows.</summary>

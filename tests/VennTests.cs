@@ -18,12 +18,7 @@ namespace ExcelAddIn1.Tests
             var rows = Keys.Select(k => Row("g" + k, "Firmicutes", k)).ToList();
             rows.Add(Row("gNone", "Firmicutes", ""));
             rows.Add(Row("gOther", "Proteobacteria", "ABCD"));
-            var wb = AddInHost.Open("venn.json", AddInHost.Report("4.0", Samples, rows.ToArray()));
-            var info = new ReportInfo(wb);
-            info.IsLORDALOR();
-            var report = ReportFactory.Create(info);
-            report.GenerateReportData();
-            AddInHost.AddIn.AddReport(wb.Name, report);
+            var report = AddInHost.OpenReport("venn.json", AddInHost.Report("4.0", Samples, rows.ToArray()));
             report.Filter("[Phylum_Taxon] = 'Firmicutes'");
             return report;
         }

@@ -38,18 +38,6 @@ namespace ExcelAddIn1.Tests
             sheet.CustomProperties[header] = JsonConvert.SerializeObject(values);
         }
 
-        /// <summary>Opens the sheet and makes its report the add-in's current report.</summary>
-        private static BaseReport_meta Current(string name, AddInHost.Sheet sheet)
-        {
-            var wb = AddInHost.Open(name, sheet);
-            var info = new ReportInfo(wb);
-            info.IsLORDALOR();
-            var report = ReportFactory.Create(info);
-            report.GenerateReportData();
-            AddInHost.AddIn.AddReport(wb.Name, report);
-            return report;
-        }
-
         private static string[] VisibleIds(BaseReport_meta report)
         {
             var ids = new List<string>();
@@ -66,7 +54,7 @@ namespace ExcelAddIn1.Tests
             // The sheet heads the rank's column with the rank's name (FilterWithTaxon finds it
             // there); the report data calls it Phylum_Taxon.
             sheet.Cells[1][2] = "Phylum";
-            var report = Current("vm-datafilter.json", sheet);
+            var report = AddInHost.OpenReport("vm-datafilter.json", sheet);
             var vm = new DataFilterViewModel();
 
             vm.TaxoName = "Phylum";
@@ -89,7 +77,7 @@ namespace ExcelAddIn1.Tests
             AddColumn(sheet, "A_AVRA", 0.2, 0.05, 0.3, 0.4);
             AddColumn(sheet, "B_AVRA", 0.3, 0.3, 0.02, 0.4);
             AddColumn(sheet, "A/B_W", 5.0, 5.0, 5.0, 0.0);
-            var report = Current("vm-datafilters.json", sheet);
+            var report = AddInHost.OpenReport("vm-datafilters.json", sheet);
             var vm = new DataFiltersViewModel();
 
             vm.RelativeAbundance = 10;
@@ -103,7 +91,7 @@ namespace ExcelAddIn1.Tests
         {
             var sheet = Sheet();
             sheet.Cells[1][2] = "Phylum";
-            Current("vm-category.json", sheet);
+            AddInHost.OpenReport("vm-category.json", sheet);
             var filter = new DataFilterViewModel();
             filter.TaxoName = "Phylum";
             filter.CompareItems[0].IsSelected = true;
@@ -121,7 +109,7 @@ namespace ExcelAddIn1.Tests
             var sheet = Sheet();
             AddColumn(sheet, "S1_Avg_NRC_Log2", 1.0, 3.0, 2.0, 5.0);
             AddColumn(sheet, "S2_Avg_NRC_Log2", 2.0, 1.0, 2.0, 6.0);
-            var report = Current("vm-pattern.json", sheet);
+            var report = AddInHost.OpenReport("vm-pattern.json", sheet);
             // The constructor's AddCondition names System.Windows.MessageBox, which Mono cannot
             // load; the two conditions are set as AddCondition sets them, the first one with "<".
             var vm = (GenePatternViewModel)FormatterServices.GetUninitializedObject(typeof(GenePatternViewModel));
