@@ -75,6 +75,16 @@ namespace ExcelAddIn1.Control
 
         }
 
+        /// <summary>
+        /// Compare (1) or Group (2). Checked is raised while the page is built, before the view
+        /// model is its DataContext; Type starts at 1 then.
+        /// </summary>
+        private void radioButton_Checked(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is ViewModel.DataFilterViewModel dataFilterViewModel)
+                dataFilterViewModel.Type = sender == radioButton2 ? 2 : 1;
+        }
+
         private void comboBox_SelectionChanged(object sender,SelectionChangedEventArgs e)
         {
             ViewModel.DataFilterViewModel dataFilterViewModel = Globals.ExDEGAAddIn.CurrentReport.UserInfo.DataFilterViewModel;
