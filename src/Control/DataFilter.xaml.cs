@@ -82,7 +82,9 @@ namespace ExcelAddIn1.Control
         private void radioButton_Checked(object sender, RoutedEventArgs e)
         {
             if (DataContext is ViewModel.DataFilterViewModel dataFilterViewModel)
+            {
                 dataFilterViewModel.Type = sender == radioButton2 ? 2 : 1;
+            }
         }
 
         private void comboBox_SelectionChanged(object sender,SelectionChangedEventArgs e)
