@@ -131,7 +131,11 @@ namespace ExcelAddIn1.Tests
         /// <summary>Opens the report workbook, reads its report and registers it: the current report.</summary>
         public static BaseReport_meta OpenReport(string name, Sheet sheet)
         {
-            var wb = Open(name, sheet);
+            return OpenReport(Open(name, sheet));
+        }
+
+        public static BaseReport_meta OpenReport(Excel.Workbook wb)
+        {
             var info = new ReportInfo(wb);
             info.IsLORDALOR();
             var report = ReportFactory.Create(info);
