@@ -37,6 +37,7 @@ namespace ExcelAddIn1 {
                 if (key != null)
                 {
                     string friendlyName = key.GetValue("FriendlyName") as string;
+                    key.Close();
                     // Strips the leading "ExMEGA " (7 characters) from the registry FriendlyName,
                     // so "ExMEGA 2.1" yields "2.1".
                     return friendlyName.Remove(0, "ExMEGA ".Length);
@@ -122,21 +123,21 @@ namespace ExcelAddIn1 {
             // Only these two exact spellings count as the data sheet.
             if( worksheet.Name == "data" || worksheet.Name == "Data")
             {
-                // Built from the workbook last seen in OnApplication_WorkbookOpen, not from the
-                // workbook that owns Sh.
-                OpenReportInfo = new ReportInfo(tmp);
+                // Built from the workbook that owns Sh.
+                OpenReportInfo = new ReportInfo((Excel.Workbook)worksheet.Parent);
 
                 // 자사 레포트가 아닐 경우 무시
                 if (OpenReportInfo.IsLORDALOR())
                 {
                     OpenReportInfo.Worksheet.Protect("SHEET_PROTECTION_PASSWORD");
 
-                    if ((OpenReportInfo.AnalysisType == AnalysisType.MetaGenome))
+                    // Only a report already registered under this workbook name.
+                    if ((OpenReportInfo.AnalysisType == AnalysisType.MetaGenome) && GetReport(OpenReportInfo.Workbook.Name) != null)
                     {
                         #region 메타지놈 레포트 생성
-                        // Requires a report already registered under this workbook name.
-                        BaseReport_meta data = GetReport(tmp.Name);
-                        data.GenerateReportData3(orign_Data);
+                        // Each report keeps the data read at its own start.
+                        BaseReport_meta data = GetReport(OpenReportInfo.Workbook.Name);
+                        data.GenerateReportData3(data.GetDataTable());
 
                         DataTable tables = data.GetDataTable();
 
@@ -177,8 +178,8 @@ namespace ExcelAddIn1 {
 
             // OnAfterSave runs only when Excel reports the save succeeded.
             if (Success) {
-                if (CurrentReport != null) {
-                    CurrentReport.OnAfterSave();
+                if (GetReport(Wb.Name) != null) {
+                    GetReport(Wb.Name).OnAfterSave();
                 }
             }
         }
@@ -187,8 +188,8 @@ namespace ExcelAddIn1 {
 
             // Any exception from OnBeforeSave cancels the save rather than letting it continue.
             try {
-                if (CurrentReport != null) {
-                    CurrentReport.OnBeforeSave();
+                if (GetReport(Wb.Name) != null) {
+                    GetReport(Wb.Name).OnBeforeSave();
                 }
             }
             catch (Exception ex) {
@@ -207,10 +208,16 @@ namespace ExcelAddIn1 {
 
         #endregion
         private void OnApplication_WorkbookClosed(object sender , WorkbookClosedEventArgs e  ) {
-            // Must match the key format used by GoToolPane and GetGOTool; only the gene-group pane
-            // entry is dropped here.
-            string key = e.Name  + "|GoToolPane";
-            paneDict.Remove(key.GetHashCode());
+            // Must match the key format used by GoToolPane, GoAnalysisToolPane, GetGOTool and
+            // GetAnalysisTool; both panes of the book are removed.
+            foreach (string key in new[] { e.Name + "|GoToolPane", e.Name + "|GoAnalysisPane" })
+            {
+                if (paneDict.ContainsKey(key.GetHashCode()))
+                {
+                    CustomTaskPanes.Remove(paneDict[key.GetHashCode()]);
+                    paneDict.Remove(key.GetHashCode());
+                }
+            }
             return;
         }
         private void OnApplication_WorkbookOpen( Excel.Workbook Wb)
@@ -305,7 +312,9 @@ namespace ExcelAddIn1 {
                 Application.Undo();
                 MessageBox.Show("제공된 레포트는 데이터 안정성을 위해 변경 될 수 없습니다.", "샘플랩");
             }
-            catch(Exception ex) { }
+            catch(Exception ex) {
+                MessageBox.Show(ex.Message);
+            }
             finally {
                 // 알림 이벤트 시작
                 Application.EnableEvents = true;

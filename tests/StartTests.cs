@@ -25,11 +25,11 @@ namespace ExcelAddIn1.Tests
             return sheet;
         }
 
-        private static Microsoft.Office.Interop.Excel.Workbook StartReport(string file)
+        private static Microsoft.Office.Interop.Excel.Workbook StartReport(string file, params AddInHost.Sheet[] more)
         {
-            var wb = AddInHost.Open(file, AddInHost.Report("4.0", Samples,
+            var wb = AddInHost.Open(file, new[] { AddInHost.Report("4.0", Samples,
                 new object[] { "id1", "ASV1", "Firmicutes", 0.5, 3 },
-                new object[] { "id2", "ASV2", "Bacteroidetes", 0.2, 1 }));
+                new object[] { "id2", "ASV2", "Bacteroidetes", 0.2, 1 }) }.Concat(more).ToArray());
             AddInHost.AddIn.OpenReportInfo = new ReportInfo(wb);
             AddInHost.AddIn.OpenReportInfo.IsLORDALOR();
             AddInHost.AddIn.OnExDEGAStart();
@@ -93,12 +93,51 @@ namespace ExcelAddIn1.Tests
                 .GetField("paneDict", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                 .GetValue(AddInHost.AddIn);
             int key = (wb.Name + "|GoToolPane").GetHashCode();
+            int analysisKey = (wb.Name + "|GoAnalysisPane").GetHashCode();
             panes[key] = AddInHost.AddIn.CustomTaskPanes.Add(new System.Windows.Forms.UserControl(), " ", null);
+            panes[analysisKey] = AddInHost.AddIn.CustomTaskPanes.Add(new System.Windows.Forms.UserControl(), " ", null);
+            var added = new[] { panes[key], panes[analysisKey] };
 
             AddInHost.Excel.Activate(wb);
             AddInHost.Excel.CloseWorkbook(wb);
 
             Assert.False(panes.ContainsKey(key));
+            Assert.False(panes.ContainsKey(analysisKey));
+            Assert.Empty(AddInHost.AddIn.CustomTaskPanes.Intersect(added));
+        }
+
+        [Fact]
+        public void DataSheetActsOnTheReportOfItsOwnWorkbook()
+        {
+            var first = StartReport("data-first.json", Plain("data", new object[] { "a" }));
+            var table = AddInHost.AddIn.GetReport(first.Name).GetDataTable();
+            StartReport("data-second.json", Plain("data", new object[] { "a" }));
+            var notStarted = AddInHost.Open("data-not-started.json", AddInHost.Report("4.0", Samples,
+                new object[] { "id1", "ASV1", "Firmicutes", 0.5, 3 }), Plain("data", new object[] { "a" }));
+
+            AddInHost.Excel.ActivateSheet(first.Worksheets[1]);
+
+            Assert.Same(first, AddInHost.AddIn.OpenReportInfo.Workbook);
+            Assert.Same(table, AddInHost.AddIn.GetReport(first.Name).GetDataTable());
+
+            int logged = AddInHost.Log.ToString().Length;
+            AddInHost.Excel.ActivateSheet(notStarted.Worksheets[1]);
+
+            Assert.DoesNotContain("NullReferenceException", AddInHost.Log.ToString().Substring(logged));
+        }
+
+        [Fact]
+        public void SavingABookThatIsNotActiveWritesItsOwnReport()
+        {
+            var wb = StartReport("save-first.json");
+            var report = AddInHost.AddIn.GetReport(wb.Name);
+            StartReport("save-second.json");
+            report.table.Rows[0]["S1_RA"] = 0.9;
+
+            wb.Save();
+
+            var saved = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(wb.FullName));
+            Assert.Equal("[0.9,0.2]", (string)saved["Sheets"][0]["CustomProperties"]["S1_RA"]);
         }
 
         [Fact]
