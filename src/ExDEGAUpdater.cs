@@ -6,8 +6,8 @@ namespace ExcelAddIn1
 {
     public class ExDEGAUpdater
     {
-        public const string urlInfo = "http://www.lordalor.example/downloads/ExMEGA/version.info";
-        public const string urlExDEGA = "http://www.lordalor.example/downloads/ExMEGA/ExMEGA%20";
+        public const string urlInfo = "https://www.lordalor.example/downloads/ExMEGA/version.info";
+        public const string urlExDEGA = "https://www.lordalor.example/downloads/ExMEGA/ExMEGA%20";
         private static string directoryPath;
         private static string newVersion;
 
@@ -32,9 +32,9 @@ namespace ExcelAddIn1
                 using (WebClient webClient = new WebClient())
                 {
                     webClient.DownloadFile(Properties.Settings.Default.UpdateInfoUrl, directoryPath + "version.info"); // 원격지의 version 파일 다운로드
-                    newVersion = File.ReadAllText(directoryPath + "version.info");
+                    newVersion = File.ReadAllText(directoryPath + "version.info").Trim();
 
-                    if (newVersion.CompareTo(current) > 0)
+                    if (new Version(newVersion).CompareTo(new Version(current)) > 0)
                     {
                         return true;
                     }

@@ -40,12 +40,14 @@ namespace ExcelAddIn1.Tests
         {
             Assert.True(CheckAgainstServer("1.2.0.0", "1.1.0.0"));
             Assert.Equal("1.2.0.0", ExDEGAUpdater.New);
+            Assert.True(CheckAgainstServer("1.10.0.0", "1.9.0.0"));
         }
 
         [Fact]
         public void SamePublishedVersionIsNot()
         {
             Assert.False(CheckAgainstServer("1.1.0.0", "1.1.0.0"));
+            Assert.False(CheckAgainstServer("1.1.0.0\n", "1.1.0.0"));
         }
 
         [Fact]
