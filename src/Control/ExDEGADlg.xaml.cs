@@ -149,7 +149,19 @@ namespace ExcelAddIn1.Control
                 }
             });
 
-            Globals.ExDEGAAddIn.OnExDEGAStart();
+            try
+            {
+                Globals.ExDEGAAddIn.OnExDEGAStart();
+            }
+            catch (Exception ex)
+            {
+                this.Dispatcher.Invoke(() =>
+                {
+                    MessageBox.Show(this, ex.ToString(), "ExMEGA");
+                    IsStartEnabled = true;
+                });
+                return;
+            }
 
             this.Dispatcher.Invoke(() =>
             {
@@ -164,6 +176,7 @@ namespace ExcelAddIn1.Control
             MessageBoxResult boxResult = MessageBox.Show(this, "새 버전(" + ExDEGAUpdater.New + ")이 있습니다. 업데이트 하세요.", "ExMEGA", MessageBoxButton.YesNo);
             if (boxResult == MessageBoxResult.Yes)
             {
+                testVersionUpdate = false;
                 BackgroundWorker bgWorker = new BackgroundWorker();
                 bgWorker.DoWork += OnExDEGAUpdate;
                 bgWorker.RunWorkerAsync();
@@ -186,10 +199,12 @@ namespace ExcelAddIn1.Control
                 // 보안에서 다운로드 받을 수 있도록 도움
                 // 파일 공개자 차단을 제거해 줌
                 RegistryKey rKey = Registry.CurrentUser;
-                RegistryKey newKey = rKey.CreateSubKey(@"Software\\Microsoft\\Windows\\CurrentVersion\\Internet Settings\\ZoneMap\\Domains");
-                newKey = newKey.CreateSubKey("exmega.example");
-                newKey = newKey.CreateSubKey("www");
-                newKey.SetValue("http", 2);
+                using (RegistryKey domainsKey = rKey.CreateSubKey(@"Software\\Microsoft\\Windows\\CurrentVersion\\Internet Settings\\ZoneMap\\Domains"))
+                using (RegistryKey hostKey = domainsKey.CreateSubKey("exmega.example"))
+                using (RegistryKey newKey = hostKey.CreateSubKey("www"))
+                {
+                    newKey.SetValue("http", 2);
+                }
 
                 SetupFileDownload(this.directoryPath, testVersionUpdate);
 
@@ -228,17 +243,17 @@ namespace ExcelAddIn1.Control
         {
             using (WebClient client = new WebClient())
             {
-                client.DownloadFile("http://www.exmega.example/downloads/ExMEGA/version.info", path + "version.info");
+                client.DownloadFile("https://www.exmega.example/downloads/ExMEGA/version.info", path + "version.info");
 
-                string version = File.ReadAllText(path + "version.info");
+                string version = File.ReadAllText(path + "version.info").Trim();
 
                 if (test_version == true)
                 {
-                    client.DownloadFile("http://www.exmega.example/downloads/ExMEGA/ExMEGA%20" + version + "-T.zip", path + "data.zip");
+                    client.DownloadFile("https://www.exmega.example/downloads/ExMEGA/ExMEGA%20" + version + "-T.zip", path + "data.zip");
                 }
                 else
                 {
-                    client.DownloadFile("http://www.exmega.example/downloads/ExMEGA/ExMEGA%20" + version + ".zip", path + "data.zip");
+                    client.DownloadFile("https://www.exmega.example/downloads/ExMEGA/ExMEGA%20" + version + ".zip", path + "data.zip");
                 }
 
             }
