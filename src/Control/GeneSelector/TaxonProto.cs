@@ -256,11 +256,10 @@ namespace ExcelAddIn1.Control.GeneSelector {
                     // Only ticked rows are added, and Contains stops duplicates, so each value
                     // appears once in checkList1.
                     if (myCheckBox.IsChecked == true) {
-                        // The grid row index i is used to read dt1.Rows[i]. This only matches
-                        // while the grid shows dt1 in its original order, with no sorting or row
-                        // filter on the view.
-                        if (!checkList1.Contains(dt1.Rows[i][0].ToString()))
-                            checkList1.Add(dt1.Rows[i][0].ToString());
+                        // The value is read from the grid's own row i, so it is the ticked one
+                        // however the grid is sorted.
+                        if (!checkList1.Contains(((DataRowView)dataGrid1.Items[i])[0].ToString()))
+                            checkList1.Add(((DataRowView)dataGrid1.Items[i])[0].ToString());
                     }
                 }
             }
@@ -288,8 +287,8 @@ namespace ExcelAddIn1.Control.GeneSelector {
                 if (myCheckBox != null) {
                     // Only unticked rows are removed, so ticks on rows that stay ticked are kept.
                     if (myCheckBox.IsChecked == false) {
-                        if (checkList1.Contains(dt1.Rows[i][0].ToString()))
-                            checkList1.Remove(dt1.Rows[i][0].ToString());
+                        if (checkList1.Contains(((DataRowView)dataGrid1.Items[i])[0].ToString()))
+                            checkList1.Remove(((DataRowView)dataGrid1.Items[i])[0].ToString());
                     }
                 }
             }
@@ -323,8 +322,8 @@ namespace ExcelAddIn1.Control.GeneSelector {
                 CheckBox myCheckBox = dataGrid2.Columns[0].GetCellContent(dataGrid2.Items[i]) as CheckBox;
                 if (myCheckBox != null) {
                     if (myCheckBox.IsChecked == true) {
-                        if (!checkList2.Contains(dt2.Rows[i][0].ToString()))
-                            checkList2.Add(dt2.Rows[i][0].ToString());
+                        if (!checkList2.Contains(((DataRowView)dataGrid2.Items[i])[0].ToString()))
+                            checkList2.Add(((DataRowView)dataGrid2.Items[i])[0].ToString());
                     }
                 }
             }
@@ -346,8 +345,8 @@ namespace ExcelAddIn1.Control.GeneSelector {
                 CheckBox myCheckBox = dataGrid2.Columns[0].GetCellContent(dataGrid2.Items[i]) as CheckBox;
                 if (myCheckBox != null) {
                     if (myCheckBox.IsChecked == false) {
-                        if (checkList2.Contains(dt2.Rows[i][0].ToString()))
-                            checkList2.Remove(dt2.Rows[i][0].ToString());
+                        if (checkList2.Contains(((DataRowView)dataGrid2.Items[i])[0].ToString()))
+                            checkList2.Remove(((DataRowView)dataGrid2.Items[i])[0].ToString());
                     }
                 }
             }
@@ -375,8 +374,8 @@ namespace ExcelAddIn1.Control.GeneSelector {
                 CheckBox myCheckBox = dataGrid3.Columns[0].GetCellContent(dataGrid3.Items[i]) as CheckBox;
                 if (myCheckBox != null) {
                     if (myCheckBox.IsChecked == false) {
-                        if (checkList3.Contains(dt3.Rows[i][0].ToString()))
-                            checkList3.Remove(dt3.Rows[i][0].ToString());
+                        if (checkList3.Contains(((DataRowView)dataGrid3.Items[i])[0].ToString()))
+                            checkList3.Remove(((DataRowView)dataGrid3.Items[i])[0].ToString());
                     }
                 }
             }
@@ -406,8 +405,8 @@ namespace ExcelAddIn1.Control.GeneSelector {
                 CheckBox myCheckBox = dataGrid3.Columns[0].GetCellContent(dataGrid3.Items[i]) as CheckBox;
                 if (myCheckBox != null) {
                     if (myCheckBox.IsChecked == true) {
-                        if (!checkList3.Contains(dt3.Rows[i][0].ToString()))
-                            checkList3.Add(dt3.Rows[i][0].ToString());
+                        if (!checkList3.Contains(((DataRowView)dataGrid3.Items[i])[0].ToString()))
+                            checkList3.Add(((DataRowView)dataGrid3.Items[i])[0].ToString());
                     }
                 }
             }
@@ -429,8 +428,8 @@ namespace ExcelAddIn1.Control.GeneSelector {
                 CheckBox myCheckBox = dataGrid4.Columns[0].GetCellContent(dataGrid4.Items[i]) as CheckBox;
                 if (myCheckBox != null) {
                     if (myCheckBox.IsChecked == false) {
-                        if (checkList4.Contains(dt4.Rows[i][0].ToString()))
-                            checkList4.Remove(dt4.Rows[i][0].ToString());
+                        if (checkList4.Contains(((DataRowView)dataGrid4.Items[i])[0].ToString()))
+                            checkList4.Remove(((DataRowView)dataGrid4.Items[i])[0].ToString());
                     }
                 }
             }
@@ -460,8 +459,8 @@ namespace ExcelAddIn1.Control.GeneSelector {
                 CheckBox myCheckBox = dataGrid4.Columns[0].GetCellContent(dataGrid4.Items[i]) as CheckBox;
                 if (myCheckBox != null) {
                     if (myCheckBox.IsChecked == true) {
-                        if (!checkList4.Contains(dt4.Rows[i][0].ToString()))
-                            checkList4.Add(dt4.Rows[i][0].ToString());
+                        if (!checkList4.Contains(((DataRowView)dataGrid4.Items[i])[0].ToString()))
+                            checkList4.Add(((DataRowView)dataGrid4.Items[i])[0].ToString());
                     }
                 }
             }
@@ -484,8 +483,8 @@ namespace ExcelAddIn1.Control.GeneSelector {
                 CheckBox myCheckBox = dataGrid5.Columns[0].GetCellContent(dataGrid5.Items[i]) as CheckBox;
                 if (myCheckBox != null) {
                     if (myCheckBox.IsChecked == false) {
-                        if (checkList5.Contains(dt5.Rows[i][0].ToString()))
-                            checkList5.Remove(dt5.Rows[i][0].ToString());
+                        if (checkList5.Contains(((DataRowView)dataGrid5.Items[i])[0].ToString()))
+                            checkList5.Remove(((DataRowView)dataGrid5.Items[i])[0].ToString());
                     }
                 }
             }
@@ -515,8 +514,8 @@ namespace ExcelAddIn1.Control.GeneSelector {
                 CheckBox myCheckBox = dataGrid5.Columns[0].GetCellContent(dataGrid5.Items[i]) as CheckBox;
                 if (myCheckBox != null) {
                     if (myCheckBox.IsChecked == true) {
-                        if (!checkList5.Contains(dt5.Rows[i][0].ToString()))
-                            checkList5.Add(dt5.Rows[i][0].ToString());
+                        if (!checkList5.Contains(((DataRowView)dataGrid5.Items[i])[0].ToString()))
+                            checkList5.Add(((DataRowView)dataGrid5.Items[i])[0].ToString());
                     }
                 }
             }
@@ -539,8 +538,8 @@ namespace ExcelAddIn1.Control.GeneSelector {
                 CheckBox myCheckBox = dataGrid6.Columns[0].GetCellContent(dataGrid6.Items[i]) as CheckBox;
                 if (myCheckBox != null) {
                     if (myCheckBox.IsChecked == false) {
-                        if (checkList6.Contains(dt6.Rows[i][0].ToString()))
-                            checkList6.Remove(dt6.Rows[i][0].ToString());
+                        if (checkList6.Contains(((DataRowView)dataGrid6.Items[i])[0].ToString()))
+                            checkList6.Remove(((DataRowView)dataGrid6.Items[i])[0].ToString());
                     }
                 }
             }
@@ -570,8 +569,8 @@ namespace ExcelAddIn1.Control.GeneSelector {
                 CheckBox myCheckBox = dataGrid6.Columns[0].GetCellContent(dataGrid6.Items[i]) as CheckBox;
                 if (myCheckBox != null) {
                     if (myCheckBox.IsChecked == true) {
-                        if (!checkList6.Contains(dt6.Rows[i][0].ToString()))
-                            checkList6.Add(dt6.Rows[i][0].ToString());
+                        if (!checkList6.Contains(((DataRowView)dataGrid6.Items[i])[0].ToString()))
+                            checkList6.Add(((DataRowView)dataGrid6.Items[i])[0].ToString());
                     }
                 }
             }
