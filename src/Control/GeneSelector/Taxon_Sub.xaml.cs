@@ -280,7 +280,7 @@ namespace ExcelAddIn1.Control.GeneSelector
         private void CheckBox_Checked(object sender, RoutedEventArgs e)
         {
 
-            // Every check replaces the selection with a new, empty list.
+            // Every tick or untick rebuilds the selection from the boxes that are ticked now.
             data = new List<string>();
 
 
@@ -293,6 +293,8 @@ namespace ExcelAddIn1.Control.GeneSelector
                 if (checkBox != null)
                 {
                     Debug.WriteLine(dataGrid1.Columns[1].GetCellContent(dataGrid1.Items[i]).ToString());
+                    if (checkBox.IsChecked == true)
+                        data.Add(((DataRowView)dataGrid1.Items[i])[0].ToString());
                 }
             }
 
