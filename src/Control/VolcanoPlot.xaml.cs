@@ -319,8 +319,6 @@ namespace ExcelAddIn1.Control
         /// <param name="e"></param>
         private void OnDeleteCommand(object sender, RoutedEventArgs e)
         {
-            this.scatterchart.Annotations.Clear();
-
             Debug.WriteLine("DeleteCommand");
             var viewModel = DataContext as VolcanoPlotViewModel;
 
