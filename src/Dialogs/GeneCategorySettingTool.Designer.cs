@@ -18,6 +18,11 @@ namespace ExcelAddIn1.Dialogs
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                // Attached in OnLoaded; the static event would otherwise keep the closed form alive.
+                ExDEGAEventManager.UpdateGeneGroupEvent -= this.OnUpdateGeneGroup;
+            }
             base.Dispose(disposing);
         }
 
