@@ -118,14 +118,12 @@ namespace ExcelAddIn1.Controls
 
         /// <summary>
         /// Samples and groups share selectSampleList, so the cap of four counts both kinds. The
-        /// flag follows the kind of the item checked last.
+        /// flag follows the kind of the item added last.
         /// </summary>
         private void OnSelectItem(GoDBItem item)
         {
             if (item.IsSelected)
             {
-                ifSeletedGroup = false;
-
                 // The handler is detached while unchecking so that, if setting IsSelected raises
                 // OnSelect, the reset is not handled as a deselect.
                 if (selectSampleList.Count >= 4)
@@ -138,6 +136,7 @@ namespace ExcelAddIn1.Controls
                     return;
                 }
 
+                ifSeletedGroup = false;
                 selectSampleList.Add(item.GoName);
             }
             else
@@ -150,8 +149,6 @@ namespace ExcelAddIn1.Controls
         {
             if (item.IsSelected)
             {
-                ifSeletedGroup = true;
-
                 if (selectSampleList.Count >= 4)
                 {
                     item.OnSelect -= OnSelectGroup;
@@ -162,6 +159,7 @@ namespace ExcelAddIn1.Controls
                     return;
                 }
 
+                ifSeletedGroup = true;
                 selectSampleList.Add(item.GoName);
             }
             else
@@ -303,6 +301,7 @@ namespace ExcelAddIn1.Controls
             }
             catch (Exception e1)
             {
+                MessageBox.Show(e1.Message, "lordalor");
             }
         }
 
@@ -315,6 +314,7 @@ namespace ExcelAddIn1.Controls
             }
             catch (Exception e1)
             {
+                MessageBox.Show(e1.Message, "lordalor");
             }
             
         }
