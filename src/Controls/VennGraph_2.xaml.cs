@@ -247,7 +247,7 @@ namespace ExcelAddIn1.Controls
         {
 
             System.Windows.Forms.SaveFileDialog sfd = new System.Windows.Forms.SaveFileDialog();
-            sfd.Filter = "Image Files (*.jpg)|*.jpg";
+            sfd.Filter = "Image Files (*.png)|*.png";
             sfd.RestoreDirectory = true;
             if (sfd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {

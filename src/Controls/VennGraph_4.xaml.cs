@@ -447,7 +447,7 @@ namespace ExcelAddIn1.Controls
         private void OnSaveGraphWithImage(object sender, RoutedEventArgs e)
         {
             System.Windows.Forms.SaveFileDialog saveFileDialog = new System.Windows.Forms.SaveFileDialog();
-            saveFileDialog.Filter = "Image Files (*.jpg)|*.jpg";
+            saveFileDialog.Filter = "Image Files (*.png)|*.png";
             saveFileDialog.RestoreDirectory = true;
             if (saveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
