@@ -81,8 +81,11 @@ namespace ExcelAddIn1.Controls
         void OnVolcanoPlot_Click(object sender, RoutedEventArgs e)
         {
             VolcanoPlotGraphTool view = new VolcanoPlotGraphTool();
-            // Opened non-modally, with the active Excel window as its owner.
-            view.Show(Globals.ExDEGAAddIn.Application.ActiveWindow as System.Windows.Forms.IWin32Window);
+            // Opened non-modally, with Excel's main window as its owner.
+            System.Windows.Forms.NativeWindow owner = new System.Windows.Forms.NativeWindow();
+            owner.AssignHandle(new IntPtr(Globals.ExDEGAAddIn.Application.Hwnd));
+            view.Show(owner);
+            owner.ReleaseHandle();
         }
 
         public string GeneSearch
@@ -117,9 +120,14 @@ namespace ExcelAddIn1.Controls
                 // on whether or not the search fails.
                 Globals.ExDEGAAddIn.Application.ScreenUpdating = false;
                 report.FilterAllData(true);
-                // When nothing matches, Find returns null and the get_Address call below throws.
-                // That lands in the catch, which shows the no-match message.
-                firstFind = report.Sheet.UsedRange.Find(GeneSearch, Type.Missing, Type.Missing, XlLookAt.xlPart, Type.Missing, XlSearchDirection.xlNext, Type.Missing, Type.Missing, Type.Missing);
+                rng = report.Sheet.UsedRange;
+                // When nothing matches, Find returns null and the no-match message is shown.
+                firstFind = rng.Find(GeneSearch, Type.Missing, Type.Missing, XlLookAt.xlPart, Type.Missing, XlSearchDirection.xlNext, Type.Missing, Type.Missing, Type.Missing);
+                if (firstFind == null)
+                {
+                    MessageBox.Show("매치되는 데이터가 없습니다.");
+                    return;
+                }
 
                 var founded = new List<int>();
                 // Find wraps around at the end of the range, so the loop stops when FindNext
@@ -131,7 +139,9 @@ namespace ExcelAddIn1.Controls
                     // Rows 1 and 2 are skipped, so matches there are neither counted nor filtered.
                     if (firstFind.Row <= 2)
                     {
-                        firstFind = report.Sheet.UsedRange.FindNext(firstFind);
+                        Range next = rng.FindNext(firstFind);
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(firstFind);
+                        firstFind = next;
                         continue;
                     }
 
@@ -142,7 +152,9 @@ namespace ExcelAddIn1.Controls
                         founded.Add(firstFind.Row - 2);                        
                     }
                     
-                    firstFind = report.Sheet.UsedRange.FindNext(firstFind);
+                    Range nextFind = rng.FindNext(firstFind);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(firstFind);
+                    firstFind = nextFind;
                 }
                 while (firstFind.get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing) != lastAddress);
                 
@@ -170,12 +182,13 @@ namespace ExcelAddIn1.Controls
             }
             catch (Exception e1)
             {
-                MessageBox.Show("매치되는 데이터가 없습니다.");
+                MessageBox.Show(e1.Message);
             }
             finally
             {
                 Globals.ExDEGAAddIn.Application.ScreenUpdating = true;
-                // Only the last Range returned by Find or FindNext is released here.
+                // Earlier Ranges of the search are released as it goes; the last one and the used
+                // range are released here.
                 if (firstFind != null)
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(firstFind);
                 if (rng != null)
@@ -323,6 +336,9 @@ namespace ExcelAddIn1.Controls
                 // Start failures, such as a missing executable, throw here and are shown in full
                 // in the message box.
                 p.Start();
+                // The redirected output is read and dropped, so a full pipe cannot block the tool.
+                p.BeginOutputReadLine();
+                p.BeginErrorReadLine();
                 ShowWaiting();
             }
             catch (Exception e1)
