@@ -39,9 +39,9 @@ namespace ExcelAddIn1.Code
         public void AddGene(string addGeneSymbol)
         {
             // All three lists are appended together, so index i refers to the same gene in each.
-            if (!geneSymbols.Contains(addGeneSymbol))
+            string geneSymbol = ReportData.GetGeneSymbolWithID(addGeneSymbol);
+            if (!geneSymbols.Contains(geneSymbol))
             {
-                string geneSymbol = ReportData.GetGeneSymbolWithID(addGeneSymbol);
 
 
                 geneSymbols.Add(geneSymbol);
