@@ -91,7 +91,10 @@ namespace ExcelAddIn1.Tests
         {
             var sheet = Sheet();
             sheet.Cells[1][2] = "Phylum";
-            AddInHost.OpenReport("vm-category.json", sheet);
+            // Both Firmicutes rows count 2 in S2.
+            sheet.Cells[3][6] = 2;
+            sheet.CustomProperties["S2_FC"] = "[2, 2, 1, 3]";
+            var report = AddInHost.OpenReport("vm-category.json", sheet);
             var filter = new DataFilterViewModel();
             filter.TaxoName = "Phylum";
             filter.CompareItems[0].IsSelected = true;
@@ -101,6 +104,11 @@ namespace ExcelAddIn1.Tests
 
             Assert.Equal(new[] { "Firmicutes", "Bacteroidetes", "Proteobacteria" }, vm.Data.Select(m => m.Category));
             Assert.Equal(new[] { 0.4m, 0.2m, 0.4m }, vm.Data.Select(m => m.Percent));
+
+            // Each compare's slices are shares of that compare's own total.
+            report.UserInfo.FilterSamples.Add("S2");
+            vm.Update("Phylum", false);
+            Assert.Equal(new[] { 0.4m, 0.2m, 0.4m, 0.5m, 0.125m, 0.375m }, vm.Data.Select(m => m.Percent));
         }
 
         [Fact]

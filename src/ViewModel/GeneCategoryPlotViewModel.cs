@@ -24,7 +24,7 @@ namespace ExcelAddIn1.ViewModel
 
         /// <summary>
         /// Builds one pie slice per taxon for each sample in FilterSamples. A slice's percent is
-        /// the taxon's summed fold-change count divided by the running total, e.g. 30 / 120 = 0.25.
+        /// the taxon's summed fold-change count divided by that sample's total, e.g. 30 / 120 = 0.25.
         /// </summary>
         public void Update( string TaxonType, bool ifGroupChecked)
         {
@@ -39,8 +39,7 @@ namespace ExcelAddIn1.ViewModel
                 // Only rows whose taxon value is in FindTaxon are kept. CopyToDataTable throws
                 // when none match, and the catch swallows that, leaving Data empty.
                 var dt = table.AsEnumerable().Where(r => result.UserInfo.FindTaxon.Contains(r[taxon])).CopyToDataTable();//1. 개체수
-                // This total is never reset between samples, so each later sample is divided by
-                // the sum of all samples counted so far.
+                // The total is reset for each sample, so each sample is divided by its own sum.
                 int getCategoryFilterCountBefore = 0;
                 DataTable dtAfter = new DataTable();
                 String target = string.Empty;
@@ -55,7 +54,7 @@ namespace ExcelAddIn1.ViewModel
                         target = sample + "_FC";
                     }
                     
-                    
+                    getCategoryFilterCountBefore = 0;
                     foreach (DataRow r in dt.Rows)
                     {
                         // Each value must convert to an integer; a DBNull throws and ends the
@@ -66,9 +65,9 @@ namespace ExcelAddIn1.ViewModel
 
 
                     var grouped2 = dt.DefaultView.ToTable(false, taxon, target);
-                    // Duplicate (taxon, value) pairs are removed before summing, so two rows that
-                    // have the same taxon and the same count add that count only once.
-                    var grouped = grouped2.DefaultView.ToTable(true,taxon, target);
+                    // Every row is kept, so two rows that have the same taxon and the same count
+                    // both add to the sum.
+                    var grouped = grouped2.DefaultView.ToTable(false,taxon, target);
 
                     var newTable = grouped.Clone();
 
