@@ -112,6 +112,20 @@ namespace ExcelAddIn1.Tests
         }
 
         [Fact]
+        public void BarProtoRefusingATableWithAnAsvColumnClosesWhenShown()
+        {
+            var table = new System.Data.DataTable();
+            table.Columns.Add("ASV");
+            BarProto page = null;
+
+            var shown = AddInHost.ClosingMessageBoxes(() => page = new BarProto(table));
+            page.Show();
+
+            Assert.Single(shown);
+            Assert.True(page.IsDisposed);
+        }
+
+        [Fact]
         public void GenePatternSearchKeepsRowsFollowingTheConditions()
         {
             var sheet = Sheet();

@@ -36,8 +36,8 @@ namespace ExcelAddIn1.ViewModel
         }
 
         /// <summary>
-        /// A table that has an "ASV" column is refused and the form is closed; otherwise every
-        /// column name is kept as an X category.
+        /// A table that has an "ASV" column is refused and the form closes as soon as it is shown;
+        /// otherwise every column name is kept as an X category.
         /// </summary>
         public BarProto(DataTable dt)
         {
@@ -55,7 +55,7 @@ namespace ExcelAddIn1.ViewModel
             else
             {
                 MessageBox.Show("Taxon Sheet를 선택해주세요.");
-                this.Close();
+                this.Load += (sender, e) => this.Close();
 
             }
                 
