@@ -344,7 +344,9 @@ namespace ExcelAddIn1.ViewModel
             this.XMinimum = -xabs;
             this.XMaximum = xabs;
 
-            this.YMinimum = (float)Math.Floor(table.AsEnumerable().Select(r => r.Field<double>(compare + "_W")).Min());
+            // The points are drawn at log10(W), and at 0 where W is 0, so the minimum is taken of
+            // those values.
+            this.YMinimum = (float)Math.Floor(table.AsEnumerable().Select(r => r.Field<double>(compare + "_W")).Select(w => w == 0 ? 0 : Math.Log10(w)).Min());
             // The Y axis holds log10(W). For example, a largest W of 900.4 gives log10(900 + 100)
             // = 3.
             this.YMaximum = (float)Math.Log10(Math.Floor(table.AsEnumerable().Select(r => r.Field<double>(compare + "_W")).Max())+100);
@@ -435,7 +437,9 @@ namespace ExcelAddIn1.ViewModel
             {
                 var compare = this.SelectedValue;
                 double x = (double)dRows[0][compare + "_CLR"];
-                double y = (double)dRows[0][compare + "_W"];
+                // The point is drawn at log10(W), or at 0 where W is 0, as Update draws it.
+                double w = (double)dRows[0][compare + "_W"];
+                double y = w == 0 ? 0 : Math.Log10(w);
                 LineRectangleAnnotation shapeAnnotation = new LineRectangleAnnotation()
                 {
                     CoordinateUnit = CoordinateUnit.Axis,
@@ -465,8 +469,9 @@ namespace ExcelAddIn1.ViewModel
                 var y0 = sfChart.ValueToPoint(sfChart.SecondaryAxis, 0);
                 y0 = y0 + 20;
                 var y0Report = sfChart.PointToValue(sfChart.SecondaryAxis, new Point(0, y0));
-                string geneSymbol = (string)dRows[0][report.GetGeneSymbol()];
-                // An empty symbol falls back to the primary key, so the label text is never empty.
+                string geneSymbol = dRows[0][report.GetGeneSymbol()] as string;
+                // An empty or missing symbol falls back to the primary key, so the label text is
+                // never empty.
                 if (string.IsNullOrEmpty(geneSymbol))
                 {
                     geneSymbol = (string)dRows[0][report.PrimaryKey];
@@ -501,12 +506,11 @@ namespace ExcelAddIn1.ViewModel
             var compare = this.SelectedValue;
             var compareCLR = compare + "_CLR";
             var compareW = compare + "_W";
-            // Rows are matched by value rather than by key. When several rows share both values,
-            // only the first one gets a label.
-            var expression =
-                "([" + compareCLR + "] = " + $"{point.XValue}" + ")"
-                + "AND([" + compareW + "] = " + $"{point.YValue}" + ")";
-            var dRows = table.Select(expression);
+            // Rows are matched by value rather than by key, against the values the point was drawn
+            // at: CLR, and log10(W) or 0 where W is 0. When several rows share both values, only
+            // the first one gets a label.
+            var dRows = table.AsEnumerable().Where(r => r.Field<double>(compareCLR) == point.XValue
+                && (r.Field<double>(compareW) == 0 ? 0 : Math.Log10(r.Field<double>(compareW))) == point.YValue).ToArray();
 
             if (dRows.Length != 0)
             {
@@ -534,7 +538,7 @@ namespace ExcelAddIn1.ViewModel
                 var y0 = sfChart.ValueToPoint(sfChart.SecondaryAxis, 0);
                 y0 = y0 + 20;
                 var y0Report = sfChart.PointToValue(sfChart.SecondaryAxis, new Point(0, y0));
-                string geneSymbol = (string)dRows[0][report.GetGeneSymbol()];
+                string geneSymbol = dRows[0][report.GetGeneSymbol()] as string;
                 if (string.IsNullOrEmpty(geneSymbol))
                 {
                     geneSymbol = (string)dRows[0][report.PrimaryKey];
