@@ -118,8 +118,8 @@ namespace ExcelAddIn1.ViewModel
             BaseReport_meta report = Globals.ExDEGAAddIn.CurrentReport;
             string original = report.GetControlName(this.CompareName);
             string external = report.GetExternalName(this.CompareName);
-            string field11 = "test"; //control
-            string field22 = "test"; //sample
+            string field11 = original; //control
+            string field22 = external; //sample
             DataView view = new DataView(report.GetDataTable());
             // ToTable with distinct set to false keeps every row, including duplicates; every
             // listed column name must exist in the report table.

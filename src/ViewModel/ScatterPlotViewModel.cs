@@ -4,6 +4,7 @@ namespace ExcelAddIn1.ViewModel
 	using System.Collections.Generic;
 	using System.Collections.ObjectModel;
 	using System.Data;
+	using System.Globalization;
 	using System.Linq;
 	using System.Windows;
 	using System.Windows.Data;
@@ -358,9 +359,9 @@ namespace ExcelAddIn1.ViewModel
 			this.DataLine3.Add(new LineModel() { X = this.XMaximum, Y = this.YMaximum + dlog2 });
 
 			#region List updata
-			// ToString uses the current culture, so a comma decimal separator would change the
-			// filter text parsed by DataTable.Select.
-			expression += "([" + selectedCompareKey + "_FC_Log2] > " + ulog2.ToString() + ")";
+			// Invariant culture keeps the decimal point a dot in the filter text parsed by
+			// DataTable.Select, whatever the user's locale.
+			expression += "([" + selectedCompareKey + "_FC_Log2] > " + ulog2.ToString(CultureInfo.InvariantCulture) + ")";
 
 			DataRow[] dataRows = table.Select(expression);
 
@@ -377,7 +378,7 @@ namespace ExcelAddIn1.ViewModel
 			// Strict inequalities here and in the up filter, with inclusive bounds in the
 			// unchanged filter, place each gene in exactly one group; rows whose fold-change cell
 			// is null match none of the three.
-			expression = "([" + selectedCompareKey + "_FC_Log2] < " + dlog2.ToString() + ")";
+			expression = "([" + selectedCompareKey + "_FC_Log2] < " + dlog2.ToString(CultureInfo.InvariantCulture) + ")";
 
 			dataRows = table.Select(expression);
 
@@ -391,7 +392,7 @@ namespace ExcelAddIn1.ViewModel
 				this.DnPoints.Add(new ScatterModel() { XValue = dncontrolX[i], YValue = dnSampleY[i] });
 			}
 
-			expression = "([" + selectedCompareKey + "_FC_Log2] <= " + ulog2.ToString() + ")AND([" + selectedCompareKey + "_FC_Log2] >= " + dlog2.ToString() + ")";
+			expression = "([" + selectedCompareKey + "_FC_Log2] <= " + ulog2.ToString(CultureInfo.InvariantCulture) + ")AND([" + selectedCompareKey + "_FC_Log2] >= " + dlog2.ToString(CultureInfo.InvariantCulture) + ")";
 
 			dataRows = table.Select(expression);
 
@@ -444,12 +445,12 @@ namespace ExcelAddIn1.ViewModel
 			string controlName = report.GetControlName(selectedCompareKey);
 			string externalName = report.GetExternalName(selectedCompareKey);
 
-			string xernal_id = "test";
-			string rxernal_id = "test";
+			// The columns Update draws the points from; the point's doubles are compared as they
+			// are, so the clicked point always finds its row.
+			string xernal_id = report.GetHeaderName(controlName, BaseReport_meta.HEADERTYPE.Taxonomy);
+			string rxernal_id = report.GetHeaderName(externalName, BaseReport_meta.HEADERTYPE.Taxonomy);
 
-			string expression = "([" + xernal_id + "] = " + segmentitem.XValue.ToString() + ")AND([" + rxernal_id + "] = " + segmentitem.YValue.ToString() + ")";
-
-			DataRow[] dataRows = table.Select(expression);
+			DataRow[] dataRows = table.AsEnumerable().Where(r => r.Field<double>(xernal_id) == segmentitem.XValue && r.Field<double>(rxernal_id) == segmentitem.YValue).ToArray();
 
 
 			LineRectangleAnnotation rectangle = new LineRectangleAnnotation();
@@ -474,9 +475,8 @@ namespace ExcelAddIn1.ViewModel
 			double y3 = chart.ValueToPoint(chart.SecondaryAxis, 0) + 20;
 			double y3value = chart.PointToValue(chart.SecondaryAxis, new Point(0, y3));
 
-			// Falls back to the primary key when the gene symbol is empty; the cast throws if the
-			// cell is DBNull.
-			string text = (string)dataRows[0][report.GetGeneSymbol()];
+			// Falls back to the primary key when the gene symbol is empty or DBNull.
+			string text = dataRows[0][report.GetGeneSymbol()] as string;
 			if (string.IsNullOrEmpty(text))
 			{
 				text = (string)dataRows[0][report.PrimaryKey];
@@ -536,8 +536,8 @@ namespace ExcelAddIn1.ViewModel
 				string controlName = report.GetControlName(selectedCompareKey);
 				string externalName = report.GetExternalName(selectedCompareKey);
 
-				string xernal_id = "123";
-				string rxernal_id = "123";
+				string xernal_id = report.GetHeaderName(controlName, BaseReport_meta.HEADERTYPE.Taxonomy);
+				string rxernal_id = report.GetHeaderName(externalName, BaseReport_meta.HEADERTYPE.Taxonomy);
 
 				double dataX = (double)dataRows[0][xernal_id];
 				double dataY = (double)dataRows[0][rxernal_id];
@@ -562,7 +562,7 @@ namespace ExcelAddIn1.ViewModel
 				double y3 = sfChart.ValueToPoint(sfChart.SecondaryAxis, 0) + 20;
 				double y3value = sfChart.PointToValue(sfChart.SecondaryAxis, new Point(0, y3));
 
-				string text = (string)dataRows[0][report.GetGeneSymbol()];
+				string text = dataRows[0][report.GetGeneSymbol()] as string;
 				if (string.IsNullOrEmpty(text))
 				{
 					text = (string)dataRows[0][report.PrimaryKey];
