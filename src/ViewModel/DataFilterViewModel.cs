@@ -21,7 +21,7 @@ namespace ExcelAddIn1.ViewModel
         /// Stored on the report's UserInfo. Setting it refilters but raises no change notification.
         /// </summary>
         public float ReadValue { get => Globals.ExDEGAAddIn.CurrentReport.UserInfo.ReadValue; set { Globals.ExDEGAAddIn.CurrentReport.UserInfo.ReadValue = value; Filter(); } }
-        public float RelativeAbundance { get => relativeAbundance; set { relativeAbundance = value; RaisePropertyChanged("relativeAbundance"); Filter(); } }
+        public float RelativeAbundance { get => relativeAbundance; set { relativeAbundance = value; RaisePropertyChanged("RelativeAbundance"); Filter(); } }
 
         private string taxoname;
         public string TaxoName { get => taxoname; set { taxoname = value; RaisePropertyChanged("TaxoName"); } }

@@ -20,7 +20,7 @@ namespace ExcelAddIn1.ViewModel
         /// Setting the value runs the filter again. The value is treated as a percentage, so 5
         /// becomes 0.05 in Filter.
         /// </summary>
-        public float RelativeAbundance { get => relativeAbundance; set { relativeAbundance = value; RaisePropertyChanged("relativeAbundance"); Filter(); } }
+        public float RelativeAbundance { get => relativeAbundance; set { relativeAbundance = value; RaisePropertyChanged("RelativeAbundance"); Filter(); } }
 
         /// <summary>
         /// The p-value is stored on the current report's UserInfo, not in this view model, so other
