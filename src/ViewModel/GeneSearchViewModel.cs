@@ -48,7 +48,8 @@ namespace ExcelAddIn1.ViewModel
                     // All data is shown first so that Find sees every row, including rows hidden
                     // by an earlier filter.
                     report.FilterAllData(true);
-                    range = report.Sheet.UsedRange.Find(KeySearch, Type.Missing, Type.Missing, XlLookAt.xlPart);
+                    columnrange = report.Sheet.UsedRange;
+                    range = columnrange.Find(KeySearch, Type.Missing, Type.Missing, XlLookAt.xlPart);
                     List<int> ks = new List<int>();
                     // Find wraps around to the first hit, so the loop stops when it comes back to
                     // this address.
@@ -62,7 +63,10 @@ namespace ExcelAddIn1.ViewModel
                         {
                             ks.Add(range.Row - 2);
                         }
-                        range = report.Sheet.UsedRange.FindNext(range);
+                        // Each hit is released once the next one is found.
+                        Range next = columnrange.FindNext(range);
+                        Marshal.ReleaseComObject(range);
+                        range = next;
                     }
                     while ((string)range.get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing) != first);
                     MessageBoxResult mbr = MessageBox.Show("Match Count: " + ks.Count, "찾기 결과", MessageBoxButton.YesNo);
