@@ -105,6 +105,16 @@ namespace ExcelAddIn1.Tests
             report.Filter("[S1_RA] > 1");
             Assert.Equal("", Shown(report));
             Assert.Empty(report.UserInfo.FindIDS);
+
+            // Two genes of one taxon with the same values: each counts toward the taxon's sums.
+            report.table.Rows[1]["S1_RA"] = 0.4;
+            report.table.Rows[1]["S2_RA"] = 0.1;
+            var targets = new List<string> { "S1_RA", "S2_RA" };
+            report.Filter("([S1_RA] >= 0.8) AND ([S2_RA] >= 0.2)", "Phylum", targets);
+            Assert.Equal("id1,id2", Shown(report));
+            report.FilterClear("", "Phylum", new List<string>());
+            report.FilterClear("([S1_RA] >= 0.8) AND ([S2_RA] >= 0.2)", "Phylum", targets);
+            Assert.Equal("id1,id2", Shown(report));
         }
 
         [Fact]

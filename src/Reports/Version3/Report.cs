@@ -290,7 +290,7 @@ namespace ExcelAddIn1.Reports.Version3
             else if(targetList.Count >= 1)
             {
                 String target = targetList.FirstOrDefault();
-                DataTable dt = table.DefaultView.ToTable(true, new string[] { taxon, target });
+                DataTable dt = table.DefaultView.ToTable(false, new string[] { taxon, target });
                 var dtCloned = dt.Clone();
                 // Values are cloned as decimal so that Sum works even when the stored column type
                 // differs.
@@ -318,7 +318,7 @@ namespace ExcelAddIn1.Reports.Version3
 
                 targetList.ForEach((t) =>
                 {
-                    dt = table.DefaultView.ToTable(true, new string[] { taxon, t });
+                    dt = table.DefaultView.ToTable(false, new string[] { taxon, t });
                     dtCloned = dt.Clone();
                     dtCloned.Columns[0].DataType = typeof(String);
                     dtCloned.Columns[1].DataType = typeof(decimal);
@@ -399,7 +399,7 @@ namespace ExcelAddIn1.Reports.Version3
             if (targetList.Count > 0)
             {
                 String target = targetList.FirstOrDefault();
-                DataTable dt = table.DefaultView.ToTable(true, new string[] { taxon, target });
+                DataTable dt = table.DefaultView.ToTable(false, new string[] { taxon, target });
 
                 var dtCloned = dt.Clone();
                 dtCloned.Columns[0].DataType = typeof(string);
@@ -428,7 +428,7 @@ namespace ExcelAddIn1.Reports.Version3
             {
                 targetList.ForEach(t =>
                 {
-                    DataTable dt = table.DefaultView.ToTable(true, new string[] { taxon, t });
+                    DataTable dt = table.DefaultView.ToTable(false, new string[] { taxon, t });
 
 
                     var dtCloned = dt.Clone();
