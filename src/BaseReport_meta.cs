@@ -609,12 +609,13 @@ namespace ExcelAddIn1
                 oBeginRange = (Range)Sheet.Cells[keyPos.Row + 1, keyPos.Column];
                 oEndRange = (Range)Sheet.Cells[keyPos.Row + 1, this.Sheet.UsedRange.Columns.Count];
 
-                // The sample header is searched only inside the single key cell, and keyPos is
-                // overwritten. Only that last Range is released in finally.
-                keyPos = keyPos.Find(sample,
-                        System.Type.Missing,
+                // The sample header is searched as a whole cell in the row below the key, from
+                // the key's column on, and keyPos is overwritten. Only that last Range is released
+                // in finally.
+                keyPos = Sheet.Range[oBeginRange, oEndRange].Find(sample,
+                        oEndRange,
                        System.Type.Missing,
-                       System.Type.Missing,
+                       XlLookAt.xlWhole,
                        System.Type.Missing,
                        XlSearchDirection.xlNext,
                        System.Type.Missing,

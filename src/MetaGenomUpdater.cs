@@ -49,6 +49,8 @@ namespace ExcelAddIn1
                 goIds = new List<string>(quickGo.QuickGos);
             }
             DataTable oDataTable = GenerateReportData(treat2);
+            if (oDataTable == null)
+                return false;
 
             // 리포트 기입
 
@@ -138,7 +140,7 @@ namespace ExcelAddIn1
 
             foreach (string oSample in sampleList)
             {
-                floatValuesFC.Add(oSample + "_FC", GetKeyData<float>(headers[1], oSample).ToArray());
+                floatValuesFC.Add(oSample + "_FC", GetKeyData<float>(headers[3], oSample).ToArray());
             }
 
             foreach (string oSample in sampleList)
@@ -187,6 +189,7 @@ namespace ExcelAddIn1
             catch (Exception e)
             {
                 MessageBox.Show(e.ToString());
+                return null;
             }
 
             return Table;

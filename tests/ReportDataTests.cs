@@ -125,8 +125,8 @@ namespace ExcelAddIn1.Tests
 
             Assert.Equal(new[] { "id2", "id4" }, report.GetKeyData());
             Assert.Equal(new[] { "id1", "id2", "id3", "id4" }, report.GetKeyData(false));
-            Assert.Equal(new[] { 3f, 0.25f, 0f, 1f }, report.GetKeyData<float>("ID", "S1_FC"));
-            Assert.Equal(new[] { "Firmicutes", "Firmicutes", "Bacteroidota", "Proteobacteria" }, report.GetKeyData<string>("ID", "Phylum"));
+            Assert.Equal(new[] { 3f, 0.25f, 0f, 1f }, report.GetKeyData<float>("Report", "S1_FC"));
+            Assert.Equal(new[] { "Firmicutes", "Firmicutes", "Bacteroidota", "Proteobacteria" }, report.GetKeyData<string>("Report", "Phylum"));
             Assert.Equal(0.25f, report.GetFoldchangeData("S1_FC", "ASV2"));
             Assert.Equal(3f, report.GetNormalizedRCSingleData("S2_Avg_NRC_Log2", "ASV4"));
             Assert.Equal("ASV3", report.GetGeneSymbolWithID("ID3"));
@@ -177,10 +177,10 @@ namespace ExcelAddIn1.Tests
         public void OldLayoutIsUpdatedAndOtherLayoutsRefused()
         {
             var sheet = new AddInHost.Sheet { Name = "Report" };
-            sheet.Cells.Add(new List<object> { null, "Taxonomy", "Relative Aboundance", null, "Feature Count", "CLR", "eff_size", "Ancom", null });
-            sheet.Cells.Add(new List<object> { "#ASV", "Phylum", "S1", "S2", "S1", "S1", "S1", "S1", "GO:1" });
-            sheet.Cells.Add(new List<object> { "ASV1", "Firmicutes", 0.4, 0.1, 3, 1, 1, 1, "O" });
-            sheet.Cells.Add(new List<object> { "ASV2", "Firmicutes", 0.2, 0.3, 2, 1, 1, 1, null });
+            sheet.Cells.Add(new List<object> { null, "Taxonomy", "Relative Aboundance", null, "Feature Count", null, "CLR", "eff_size", "Ancom", null });
+            sheet.Cells.Add(new List<object> { "#ASV", "Phylum", "S1", "S2", "S1", "S2", "S1", "S1", "S1", "GO:1" });
+            sheet.Cells.Add(new List<object> { "ASV1", "Firmicutes", 0.4, 0.1, 3, 1, 1, 1, 1, "O" });
+            sheet.Cells.Add(new List<object> { "ASV2", "Firmicutes", 0.2, 0.3, 2, 4, 1, 1, 1, null });
             sheet.CustomProperties["Company"] = "lordalor";
             sheet.CustomProperties["SheetID"] = "Report";
             sheet.CustomProperties["Samples"] = "S1,S2";
@@ -204,6 +204,18 @@ namespace ExcelAddIn1.Tests
             Assert.Equal(new[] { "ASV1", "ASV2" }, table.Rows.Cast<DataRow>().Select(r => r["#ASV"]));
             Assert.Equal(new[] { "O", "" }, table.Rows.Cast<DataRow>().Select(r => r["GO:1"]));
             Assert.Contains("S2_NRC_Log2", info.JSONDataTable);
+            // Fold change from the Feature Count columns, normalized counts from the Relative Aboundance ones.
+            Assert.Equal(new[] { 3.0, 1.0, 2.0, 4.0 }, table.Rows.Cast<DataRow>().SelectMany(r => new[] { r["S1_FC"], r["S2_FC"] }).Select(System.Convert.ToDouble));
+            Assert.Equal(new[] { 0.4, 0.1, 0.2, 0.3 }, table.Rows.Cast<DataRow>().SelectMany(r => new[] { r["S1_NRC_Log2"], r["S2_NRC_Log2"] }).Select(v => System.Math.Round(System.Convert.ToDouble(v), 6)));
+
+            // A zero feature count fails the table: nothing is written and Make says so.
+            sheet.Cells[2][4] = 0;
+            var zero = new ReportInfo(AddInHost.Open("zero.json", sheet));
+            zero.IsLORDALOR();
+            Assert.Single(AddInHost.ClosingMessageBoxes(() => made = new MetaGenomUpdater(new MetaGenome(zero)).Make()));
+            Assert.False(made);
+            Assert.Equal("", zero.Version);
+            Assert.Null(zero.JSONDataTable);
 
             Assert.False(new MetaGenomUpdater(Open()).Make());
             Assert.Equal("4.0", Globals.ExDEGAAddIn.CurrentReport.Info.Version);
