@@ -95,9 +95,9 @@ namespace ExcelAddIn1
         public bool IsLUVCheck()
         {
             // Both strings are parsed with the invariant culture, so "2.0" reads the same on
-            // machines whose decimal separator is a comma. An empty or non-numeric Version throws
-            // FormatException here.
-            return (float.Parse(LastUpdateVersion, System.Globalization.CultureInfo.InvariantCulture) <= float.Parse(Version, System.Globalization.CultureInfo.InvariantCulture));
+            // machines whose decimal separator is a comma. An empty Version (none set) is not up
+            // to date; a non-numeric one throws FormatException here.
+            return !string.IsNullOrEmpty(Version) && (float.Parse(LastUpdateVersion, System.Globalization.CultureInfo.InvariantCulture) <= float.Parse(Version, System.Globalization.CultureInfo.InvariantCulture));
         }
         public Excel.Workbook Workbook
         {
@@ -207,9 +207,9 @@ namespace ExcelAddIn1
             get
             {
                 string isExport = ExcelUtils.GetProperties(sheet, "IsExportData") as string;
-                // A missing property gives null, and bool.Parse then throws; only "True" or
-                // "False", in any letter case, parse.
-                return bool.Parse(isExport);
+                // A missing property reads as false; otherwise only "True" or "False", in any
+                // letter case, parse.
+                return isExport != null && bool.Parse(isExport);
             }
         }
         public string DataPath

@@ -18,6 +18,11 @@ namespace ExcelAddIn1.Tests
             Assert.Equal(ReportType.STANDARD, info.ReportType);
             Assert.Equal(AnalysisType.MetaGenome, info.AnalysisType);
             Assert.True(info.IsLUVCheck());
+            Assert.False(info.IsExportData);
+
+            // A report of an older layout sets no Version: it is not up to date.
+            ExcelUtils.DelProperties(info.Worksheet, "Version");
+            Assert.False(info.IsLUVCheck());
         }
 
         [Fact]
