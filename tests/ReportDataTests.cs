@@ -242,7 +242,13 @@ namespace ExcelAddIn1.Tests
             Assert.Equal("id1,id3,id4", Shown(report));
             report.Filter(report.GetSignificantExpressions("All", 0.5f, 1, FeatureType.Dn));
             Assert.Equal("id1,id3,id4", Shown(report));
+            report.geneGroupList = new List<string> { "A", "B" };
+            report.Filter(report.GetSignificantExpressions("All", 0.5f, 1, FeatureType.Dn));
+            Assert.Equal("id3", Shown(report));
             report.Filter(report.GetSignificantExpressions("A/B", 0.5f, 2, FeatureType.Both));
+            Assert.Equal("id2,id3", Shown(report));
+            report.table.Columns["A/B_W"].ColumnName = "A / B_W";
+            report.Filter(report.GetSignificantExpressions("A / B", 0.5f, 2, FeatureType.Dn));
             Assert.Equal("id2,id3", Shown(report));
 
         }

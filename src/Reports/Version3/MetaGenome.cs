@@ -138,7 +138,7 @@ namespace ExcelAddIn1.Reports.Version3
                 }
                 else
                 {
-                    expression += "([" + s[0] + "_AVRA] >= " + RelativeAbundance.ToString() + "AND[" + s[1] + "_AVRA] >= " + RelativeAbundance.ToString() + "AND[" + sample + "_W] >= " + w.ToString() + ")";
+                    expression += "([" + s[0].Trim() + "_AVRA] >= " + RelativeAbundance.ToString() + "AND[" + s[1].Trim() + "_AVRA] >= " + RelativeAbundance.ToString() + "AND[" + sample + "_W] >= " + w.ToString() + ")";
                     return "(" + expression + ")";
                 }
             }
