@@ -257,25 +257,32 @@ namespace ExcelAddIn1
                 return;
 
             Globals.ExDEGAAddIn.Application.ScreenUpdating = false;
-            // Autofilter calls on a protected sheet fail, so protection is lifted first. Nothing
-            // here protects the sheet again; that happens only on save.
-            Sheet.Unprotect("<SHEET_PROTECTION_PASSWORD>");
-            // Resets any earlier filter on column 1 so the new criteria replace it instead of
-            // narrowing the previous result.
-            DataRange.AutoFilter(1,
-                 System.Type.Missing,
-                 XlAutoFilterOperator.xlAnd,
-                 System.Type.Missing,
-                 System.Type.Missing);
+            try
+            {
+                // Autofilter calls on a protected sheet fail, so protection is lifted first. Nothing
+                // here protects the sheet again; that happens only on save.
+                Sheet.Unprotect("<SHEET_PROTECTION_PASSWORD>");
+                // Resets any earlier filter on column 1 so the new criteria replace it instead of
+                // narrowing the previous result.
+                DataRange.AutoFilter(1,
+                     System.Type.Missing,
+                     XlAutoFilterOperator.xlAnd,
+                     System.Type.Missing,
+                     System.Type.Missing);
 
-            // The field index passed to AutoFilter is relative to DataRange, which starts at
-            // column A, so the sheet column number can be used as is. If the key header is not
-            // found, FindPos returns null and this line throws.
-            int col = FindPos(key).Column;
-            DataRange.AutoFilter(col,
-                value, XlAutoFilterOperator.xlFilterValues,
-                System.Type.Missing, true);
-            Globals.ExDEGAAddIn.Application.ScreenUpdating = screenUpdating;
+                // The field index passed to AutoFilter is relative to DataRange, which starts at
+                // column A, so the sheet column number can be used as is. If the key header is not
+                // found, FindPos returns null and this line throws; screen updating is still set
+                // back below.
+                int col = FindPos(key).Column;
+                DataRange.AutoFilter(col,
+                    value, XlAutoFilterOperator.xlFilterValues,
+                    System.Type.Missing, true);
+            }
+            finally
+            {
+                Globals.ExDEGAAddIn.Application.ScreenUpdating = screenUpdating;
+            }
         }
 
         public void FilterWithKey(string[] value, bool screenUpdating = true)
@@ -571,7 +578,7 @@ namespace ExcelAddIn1
                     values = new List<string>(works);
                 }
             }
-            catch (Exception ex)
+            catch (COMException ex)
             {
                 Console.WriteLine("필터링된 데이터가 없습니다."); //포인트 데이터가 없을때 Exception 발생
             }
