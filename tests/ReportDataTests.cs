@@ -95,6 +95,8 @@ namespace ExcelAddIn1.Tests
             report.Filter("([S1_RA] >= 0.5) AND ([S2_RA] >= 0.4)", "Phylum", new List<string> { "S1_RA", "S2_RA" });
             Assert.Equal("id1,id2", Shown(report));
             Assert.Equal(new[] { "Firmicutes" }, report.UserInfo.FindTaxon);
+            report.Filter("([S1_RA] >= 0) AND ([S2_RA] >= 0)", "Phylum", new List<string> { "S1_RA", "S2_RA" });
+            Assert.Equal("id1,id2,id3,id4", Shown(report));
 
             report.FilterClear("([S2_RA] >= 0.45)", "Phylum", new List<string> { "S2_RA" });
             Assert.Equal("id3", Shown(report));

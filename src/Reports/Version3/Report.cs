@@ -375,7 +375,7 @@ namespace ExcelAddIn1.Reports.Version3
         {
             if (!dtFirst.Columns.Contains(columnname))
             {
-                dtFirst.Columns.Add(columnname);
+                dtFirst.Columns.Add(columnname, dtSecond.Columns[columnname].DataType);
                 for (int i = 0; i < dtFirst.Rows.Count; i++)
                 {
                     dtFirst.Rows[i][columnname] = dtSecond.Rows[i][columnname];
