@@ -20,7 +20,7 @@ namespace ExcelAddIn1
         public List<string> geneGroupList;        
         Range oDataRange = null;
         
-        public ExcelAddIn1.Code.UserInfo UserInfo = new Code.UserInfo();
+        public UserInfo UserInfo = new UserInfo();
         public DataTable table = null;
         public FeatureType FeatureFilterType = FeatureType.Both;
         public FilterType GeneGroupFilterType = FilterType.AND;
@@ -102,9 +102,9 @@ namespace ExcelAddIn1
             Globals.ExDEGAAddIn.Application.ActiveWindow.FreezePanes = true;
         }
 
-        public virtual DataTable GenerateReportData3(DataTable orign_Data)
+        public virtual DataTable GenerateReportData3(DataTable originData)
         {
-            table = orign_Data;
+            table = originData;
             return table;
         }
         public string Name { get { return ri.Workbook.Name; } }
@@ -118,8 +118,8 @@ namespace ExcelAddIn1
 
             try
             {
-                int geneSymbolCol = (int)GetGeneSymbolPos().Column;
-                int geneSymbolRow = (int)GetGeneSymbolPos().Row;
+                int geneSymbolCol = GetGeneSymbolPos().Column;
+                int geneSymbolRow = GetGeneSymbolPos().Row;
 
                 oBeginRange = (Range)Sheet.Cells[geneSymbolRow, geneSymbolCol];
                 // The search runs from the "ASV" header cell down to the row number equal to
@@ -139,9 +139,9 @@ namespace ExcelAddIn1
             {
                 // The temporary ranges are released here, but the Range returned by Find belongs
                 // to the caller.
-                if (oBeginRange != null) { System.Runtime.InteropServices.Marshal.ReleaseComObject(oBeginRange); }
-                if (oEndRange != null) { System.Runtime.InteropServices.Marshal.ReleaseComObject(oEndRange); }
-                if (filterRange != null) { System.Runtime.InteropServices.Marshal.ReleaseComObject(filterRange); }
+                if (oBeginRange != null) { Marshal.ReleaseComObject(oBeginRange); }
+                if (oEndRange != null) { Marshal.ReleaseComObject(oEndRange); }
+                if (filterRange != null) { Marshal.ReleaseComObject(filterRange); }
             }
         }
 
@@ -528,7 +528,7 @@ namespace ExcelAddIn1
         {
             if (geneGroupDict.ContainsKey(groupName))
             {
-                return geneGroupDict[groupName] as GeneGroupInfo_meta;
+                return geneGroupDict[groupName];
             }
 
             return null;
@@ -768,10 +768,7 @@ namespace ExcelAddIn1
 
             foreach (string compareName in Compares)
             {
-
-                string compareValues = GetFoldchangeData(compareName, geneSymbol).ToString() + ",";
-
-                foldchangeValues += compareValues;
+                foldchangeValues += GetFoldchangeData(compareName, geneSymbol).ToString() + ",";
             }
             // If Compares is empty, this throws for the same reason. Otherwise it produces
             // "0.5,1.2" in the order of Compares.

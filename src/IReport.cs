@@ -62,7 +62,7 @@ namespace ExcelAddIn1
         Dictionary<string, string> AxisYTitle { get; }
         string GetFoldchange(string key);
         string GetExpressionValue(string key);
-        string ErrorMassage { get; }
+        string ErrorMessage { get; }
     }
 
     public interface IReportVennController

@@ -86,14 +86,6 @@ namespace ExcelAddIn1
             DataColumn Column;
             DataRow Row;
 
-            List<string> groupNameList = new List<string>();
-
-            foreach (string oName in sampleList)
-            {
-                groupNameList.Add(GetExternalName(oName));
-            }
-            groupNameList = groupNameList.Distinct().ToList();
-
             // 테이블 생성
             Column = new DataColumn();
             Column.DataType = System.Type.GetType("System.String");

@@ -20,7 +20,7 @@ namespace ExcelAddIn1
             if (ri.ReportType == ReportType.TEST)
             {
             }
-            System.Diagnostics.Debug.WriteLine(ri.Version);
+            Debug.WriteLine(ri.Version);
 
             // Only the exact string "4.0" builds a report; any other version, including an empty
             // one, falls through to null, so callers must check the result.
@@ -57,15 +57,12 @@ namespace ExcelAddIn1
         }
         public bool IsLORDALOR()
         {
-            if (Wb == null)
-            {
-            }
             // This replaces any worksheet passed to the other constructor with the sheet whose id
             // is "Report"; later property reads use that sheet.
             sheet = ExcelUtils.GetWorkSheetByID(Wb, "Report");
             if (sheet == null)
                 return false;
-            foreach(Microsoft.Office.Interop.Excel.CustomProperty cp in sheet.CustomProperties)
+            foreach(Excel.CustomProperty cp in sheet.CustomProperties)
             {
                 if(cp.Name == "Company")
                 {
@@ -82,7 +79,7 @@ namespace ExcelAddIn1
             }
             return false;
         }
-        public bool IsLORDALOR2( Microsoft.Office.Interop.Excel.Worksheet sheet)
+        public bool IsLORDALOR2( Excel.Worksheet sheet)
         {
             // Sheets named "data" come from the newer layout, which keeps the info on the data
             // sheet, so they are not treated as this kind.
@@ -116,8 +113,7 @@ namespace ExcelAddIn1
         public string Company
         {
             get {
-                string comp = ExcelUtils.GetProperties(sheet, "Company") as string;
-                return comp;
+                return ExcelUtils.GetProperties(sheet, "Company") as string;
             }
         }
         public string Version
@@ -198,8 +194,7 @@ namespace ExcelAddIn1
             get
             {
                 // Unlike the getters above, this returns null when the property is missing.
-                string JsonStr = ExcelUtils.GetProperties(sheet, "DataTable") as string;
-                return JsonStr;
+                return ExcelUtils.GetProperties(sheet, "DataTable") as string;
             }
         }
         public bool IsExportData
@@ -216,8 +211,7 @@ namespace ExcelAddIn1
         {
             get
             {
-                string JsonStr = ExcelUtils.GetProperties(sheet, "DataPath") as string;
-                return JsonStr;
+                return ExcelUtils.GetProperties(sheet, "DataPath") as string;
             }
         }
     }

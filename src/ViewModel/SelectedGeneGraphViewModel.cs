@@ -61,7 +61,7 @@ namespace ExcelAddIn1.ViewModel
 			{
 				IReportGeneGraph report2 = (report as IReportGeneGraph);
 
-				MessageBox.Show(report2.ErrorMassage, "ExDEGA", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+				MessageBox.Show(report2.ErrorMessage, "ExDEGA", MessageBoxButton.OK, MessageBoxImage.Asterisk);
 
 			}
 		}

@@ -35,8 +35,8 @@ namespace ExcelAddIn1.Reports.Version3
             PrimaryKey = "ID";
         }
 
-        // IReportInfo_metagenome
-        #region < IReportInfo_metagenome >
+        // IReportInfo_meta
+        #region < IReportInfo_meta >
         string IReportInfo_meta.Taxon_Title_Values { 
             // Taxon, feature count, RA, CLR, effect size and Ancom each have a title and a default
             // index, and the indexes run from 2 to 7 in that order.
@@ -97,12 +97,11 @@ namespace ExcelAddIn1.Reports.Version3
             // sample name, and ends with one "_W" test on the "All" column.
             if (sample.Equals("All"))
             {
-                BaseReport_meta rs = Globals.ExDEGAAddIn.CurrentReport;
-                List<String> reportsItems = rs.geneGroupList;
+                List<String> geneGroups = Globals.ExDEGAAddIn.CurrentReport.geneGroupList;
 
                 if (featureType == FeatureType.Both)
                 {
-                    reportsItems.ForEach((t) =>
+                    geneGroups.ForEach((t) =>
                     {
                         // Each term is glued to "AND" with no space, for example "[g1_AVRA] >=
                         // 0.5AND". The DataTable expression parser has to accept this run-on form.
@@ -114,13 +113,13 @@ namespace ExcelAddIn1.Reports.Version3
                 }
                 else
                 {
-                    reportsItems.ForEach((t) =>
+                    geneGroups.ForEach((t) =>
                     {
                         // Each group term opens a parenthesis, and one ")" per group follows
                         // the "_W" test.
                         expression += "([" + t + "_AVRA] >= " + RelativeAbundance.ToString() + "AND";
                     });
-                    expression += "[" + sample + "_W] >=" + w.ToString() + new String(')', reportsItems.Count);
+                    expression += "[" + sample + "_W] >=" + w.ToString() + new String(')', geneGroups.Count);
                     return "(" + expression + ")";
                 }
             }
@@ -174,20 +173,18 @@ namespace ExcelAddIn1.Reports.Version3
         {
             String expression = String.Empty;
 
-            float p1 = this.UPFeatureCount;
+            float upCutoff = this.UPFeatureCount;
             // Up means FC above the up cutoff, with zeros excluded. The IDs found are then cut
             // down to those in the named gene group.
-            expression += "[" + sample + "_FC] > " + p1.ToString();
+            expression += "[" + sample + "_FC] > " + upCutoff.ToString();
             expression += " AND [" + sample + "_FC] <> 0";
 
             List<String> result = new List<string>();
-            String temp;
             DataRow[] rows = base.table.Select(expression);
 
             for (int i = 0; i < rows.Length; i++)
             {
-                temp = rows[i][this.PrimaryKey] as String;
-                result.Add(temp);
+                result.Add(rows[i][this.PrimaryKey] as String);
             }
             result = result.Intersect(GetGeneListWithGeneGroup(go)).ToList();
 
@@ -197,19 +194,17 @@ namespace ExcelAddIn1.Reports.Version3
         {
             String expression = String.Empty;
 
-            float p1 = this.DNFeatureCount;
+            float downCutoff = this.DNFeatureCount;
             // Down is the mirror of the up test: FC below the down cutoff, with zeros excluded.
-            expression += "[" + sample + "_FC] < " + p1.ToString();
+            expression += "[" + sample + "_FC] < " + downCutoff.ToString();
             expression += " AND [" + sample + "_FC] <> 0";
 
             List<String> result = new List<string>();
-            String temp;
             DataRow[] rows = base.table.Select(expression);
 
             for (int i = 0; i < rows.Length; i++)
             {
-                temp = rows[i][this.PrimaryKey] as String;
-                result.Add(temp);
+                result.Add(rows[i][this.PrimaryKey] as String);
             }
             result = result.Intersect(GetGeneListWithGeneGroup(go)).ToList();
 
@@ -237,15 +232,13 @@ namespace ExcelAddIn1.Reports.Version3
             }
 
             List<String> result = new List<string>();
-            String temp;
             DataRow[] rows = base.table.Select(expression);
 
             
 
             for (int i = 0; i < rows.Length; i++)
             {
-                temp = rows[i][this.PrimaryKey] as String;    
-                result.Add(temp);
+                result.Add(rows[i][this.PrimaryKey] as String);
             }
             // An empty id list means no gene-group restriction. With ids given, the result keeps
             // only IDs from the selected groups, combined by type.
@@ -267,13 +260,11 @@ namespace ExcelAddIn1.Reports.Version3
 
             
             List<String> result = new List<string>();
-            String temp;
             DataRow[] rows = base.table.Select(expression);
 
             for (int i = 0; i < rows.Length; i++)
             {
-                temp = rows[i][this.PrimaryKey] as String;
-                result.Add(temp);
+                result.Add(rows[i][this.PrimaryKey] as String);
             }
             if (ids.Count > 0)
             {
@@ -302,21 +293,21 @@ namespace ExcelAddIn1.Reports.Version3
             string temp;
             // The value stays negative when no row has the key, and the method then returns an
             // empty string.
-            int experimentIndex = Int32.MinValue;
+            int rowIndex = Int32.MinValue;
             for (int i = 0; i < table.Rows.Count; i++)
             {
                 temp = table.Rows[i][this.PrimaryKey] as String;
 
                 if (temp == key)
                 {
-                    experimentIndex = i;
+                    rowIndex = i;
                     break;
                 }
             }
 
-            if (experimentIndex >= 0)
+            if (rowIndex >= 0)
             {
-                DataRow row = table.Rows[experimentIndex];
+                DataRow row = table.Rows[rowIndex];
                 List<float> result = new List<float>();
                 foreach (String s in this.compareList)
                 {
@@ -333,21 +324,21 @@ namespace ExcelAddIn1.Reports.Version3
         string IReportGeneGraph.GetExpressionValue(string key)
         {
             string temp;
-            int experimentIndex = Int32.MinValue;
+            int rowIndex = Int32.MinValue;
             for (int i = 0; i < table.Rows.Count; i++)
             {
                 temp = table.Rows[i][this.PrimaryKey] as String;
 
                 if (temp == key)
                 {
-                    experimentIndex = i;
+                    rowIndex = i;
                     break;
                 }
             }
 
-            if (experimentIndex >= 0)
+            if (rowIndex >= 0)
             {
-                DataRow row = table.Rows[experimentIndex];
+                DataRow row = table.Rows[rowIndex];
 
 
                 List<String> grp = new List<String>();
@@ -357,9 +348,9 @@ namespace ExcelAddIn1.Reports.Version3
                     // deduplicated, so a group shared by several comparisons appears once in
                     // "name|value" output.
                     String control = GetControlName(s);
-                    String extern_ = GetExternalName(s);
+                    String external = GetExternalName(s);
                     grp.Add(control);
-                    grp.Add(extern_);
+                    grp.Add(external);
                 }
                 grp = grp.Distinct().ToList();
                 List<String> result = new List<String>();
@@ -373,7 +364,7 @@ namespace ExcelAddIn1.Reports.Version3
             }
             return String.Empty;
         }
-        string IReportGeneGraph.ErrorMassage { get => "[" + this.PrimaryKey + "] 값을 사용해야 합니다."; }
+        string IReportGeneGraph.ErrorMessage { get => "[" + this.PrimaryKey + "] 값을 사용해야 합니다."; }
         #endregion
 
         // IReportUpdater

@@ -51,8 +51,7 @@ namespace ExcelAddIn1.Reports.Version3
                 geneGroupList = JsonConvert.DeserializeObject<List<string>>(Info.GeneGroupList);
                 compareGroupList = JsonConvert.DeserializeObject<List<string>>(Info.GeneGroupCompareList);
 
-                List<string> data = new List<string>();
-                data = JsonConvert.DeserializeObject<List<string>>(Info.GetProperties("DataHeaders"));
+                List<string> data = JsonConvert.DeserializeObject<List<string>>(Info.GetProperties("DataHeaders"));
 
                 Dictionary<string, List<object>> ds = new Dictionary<string, List<object>>();
                 foreach (string s in data)
@@ -71,15 +70,15 @@ namespace ExcelAddIn1.Reports.Version3
                     geneGroupList = new List<string>();
                 foreach (string t in geneGroupList)
                 {
-                    string data2 = Info.GetProperties(t);
-                    if (!String.IsNullOrEmpty(data2))
+                    string groupJson = Info.GetProperties(t);
+                    if (!String.IsNullOrEmpty(groupJson))
                     {
                         // A group that fails to parse is reported and skipped, and loading
                         // continues. A duplicate name in the list makes Add throw, and that error
                         // lands here too.
                         try
                         {
-                            var result = JsonConvert.DeserializeObject<GeneGroupInfo_meta>(data2);
+                            var result = JsonConvert.DeserializeObject<GeneGroupInfo_meta>(groupJson);
                             geneGroupDict.Add(t, result);
                         }
                         catch (Exception e)
@@ -103,18 +102,18 @@ namespace ExcelAddIn1.Reports.Version3
             {
                 this.ri.SetProperties(t.Key, JsonConvert.SerializeObject(t.Value));
             }
-            Dictionary<string, List<object>> result1 = new Dictionary<string, List<object>>();
+            Dictionary<string, List<object>> columnValues = new Dictionary<string, List<object>>();
             // The table is written back column by column as JSON arrays, with "DataHeaders"
             // listing the column order that the loader follows.
-            result1.Add("DataHeaders", table.Columns.Cast<DataColumn>().Select(s => (object)s.ColumnName).ToList());
+            columnValues.Add("DataHeaders", table.Columns.Cast<DataColumn>().Select(s => (object)s.ColumnName).ToList());
             foreach (DataColumn column in table.Columns)
             {
-                result1.Add(column.ColumnName, table.Rows.OfType<DataRow>().Select(s => s.Field<object>(column)).ToList());
+                columnValues.Add(column.ColumnName, table.Rows.OfType<DataRow>().Select(s => s.Field<object>(column)).ToList());
             }
-            ri.SetProperties("DataHeaders", JsonConvert.SerializeObject(result1["DataHeaders"]));
-            foreach (string item in result1["DataHeaders"])
+            ri.SetProperties("DataHeaders", JsonConvert.SerializeObject(columnValues["DataHeaders"]));
+            foreach (string item in columnValues["DataHeaders"])
             {
-                ri.SetProperties(item, JsonConvert.SerializeObject(result1[item]));
+                ri.SetProperties(item, JsonConvert.SerializeObject(columnValues[item]));
             }
         }
 
@@ -176,7 +175,7 @@ namespace ExcelAddIn1.Reports.Version3
                 }
                 else
                 {
-                    expression += " " + type.ToString() + " "; ;
+                    expression += " " + type.ToString() + " ";
                     expression += "[" + goList[i] + "] = 'O'";
                 }
             }
@@ -186,7 +185,6 @@ namespace ExcelAddIn1.Reports.Version3
         public override void Update(FeatureType featureType = FeatureType.Both)
         {
             List<String> resultIDs = new List<String>();
-            String temp;
             DataRow[] rows = null;
 
             try
@@ -208,8 +206,7 @@ namespace ExcelAddIn1.Reports.Version3
                     rows = base.table.Select(expression);
                     for (int i = 0; i < rows.Length; i++)
                     {
-                        temp = rows[i][this.PrimaryKey] as String;
-                        resultIDs.Add(temp);
+                        resultIDs.Add(rows[i][this.PrimaryKey] as String);
                     }
                     if (this.SelectedGeneGroupCount != 0)
                     {
@@ -240,14 +237,12 @@ namespace ExcelAddIn1.Reports.Version3
         public override void Filter(string expression)
         {
             List<String> resultIDs = new List<String>();
-            String temp;
             DataRow[] rows = null;
 
             rows = base.table.Select(expression);
             for (int i = 0; i < rows.Length; i++)
             {
-                temp = rows[i][this.PrimaryKey] as String;
-                resultIDs.Add(temp);
+                resultIDs.Add(rows[i][this.PrimaryKey] as String);
             }
 
             if (this.SelectedGeneGroupCount != 0)
@@ -272,7 +267,6 @@ namespace ExcelAddIn1.Reports.Version3
         public override void FilterClear(string expression,string taxonomy, List<string> targetList)
         {
             List<String> findTaxon = new List<String>();
-            String temp1;
             DataRow[] rows = null;
             // Clear followed by Reset drops the rows and columns, so merged targets from an
             // earlier call do not carry over.
@@ -350,8 +344,7 @@ namespace ExcelAddIn1.Reports.Version3
                 rows = dtAll.Select(expression);
                 for (int i = 0; i < rows.Length; i++)
                 {
-                    temp1 = rows[i][taxon] as String;
-                    findTaxon.Add(temp1);
+                    findTaxon.Add(rows[i][taxon] as String);
                 }
 
                 if (findTaxon?.Count > 0)
@@ -388,7 +381,6 @@ namespace ExcelAddIn1.Reports.Version3
         {
             List<String> resultIDs = new List<String>();
             List<String> findTaxon = new List<String>();
-            String temp1;
             DataRow[] rows = null;
 
 
@@ -458,8 +450,7 @@ namespace ExcelAddIn1.Reports.Version3
             rows = dtAll.Select(expression);
             for (int i = 0; i < rows.Length; i++)
             {
-                temp1 = rows[i][taxon] as String;
-                findTaxon.Add(temp1);
+                findTaxon.Add(rows[i][taxon] as String);
             }
             if (this.SelectedGeneGroupCount != 0)
             {
