@@ -89,7 +89,7 @@ namespace ExcelAddIn1 {
         // 현재 열린 레포트 정보 
         public ReportInfo OpenReportInfo = null;
 
-        private DataTable orign_Data;
+        private DataTable originData;
 
         private Dictionary<int, Microsoft.Office.Tools.CustomTaskPane> paneDict = new Dictionary<int, Microsoft.Office.Tools.CustomTaskPane>();
 
@@ -105,7 +105,7 @@ namespace ExcelAddIn1 {
             {
                 new MetaGenomUpdater(report).Make();
             }
-            orign_Data = report.GenerateReportData();
+            originData = report.GenerateReportData();
             AddReport(OpenReportInfo.Workbook.Name, report);
             report.Sheet.Change += OnSheet_Change;
         }
@@ -113,7 +113,7 @@ namespace ExcelAddIn1 {
         [Obsolete]
         private Excel.Workbook tmp = null;
 
-        private ExcelAddIn1.Code.WorkbookClosedMonitor Monitor {
+        private WorkbookClosedMonitor Monitor {
             get;
             set;
         }
@@ -138,10 +138,6 @@ namespace ExcelAddIn1 {
                         // Each report keeps the data read at its own start.
                         BaseReport_meta data = GetReport(OpenReportInfo.Workbook.Name);
                         data.GenerateReportData3(data.GetDataTable());
-
-                        DataTable tables = data.GetDataTable();
-
-                        string[] columns = tables.Columns.Cast<DataColumn>().Select(dc => dc.ColumnName).ToArray();
                         #endregion
                     }
                 }
@@ -233,20 +229,19 @@ namespace ExcelAddIn1 {
             {
                 OpenReportInfo.Worksheet.Protect("SHEET_PROTECTION_PASSWORD");
 
-                if (((OpenReportInfo.ReportType != ReportType.SingleCell)))
+                if (OpenReportInfo.ReportType != ReportType.SingleCell)
                 {
                     // 메타지놈 
-                    if ((OpenReportInfo.AnalysisType == AnalysisType.MetaGenome))
+                    if (OpenReportInfo.AnalysisType == AnalysisType.MetaGenome)
                     {
                         #region 메타
 
-                        ExcelAddIn1.Control.ExDEGADlg excels = new ExcelAddIn1.Control.ExDEGADlg();
-                        Code.WPFUtils.CenterWpfWindowInExcel(excels);
+                        ExcelAddIn1.Control.ExDEGADlg startDialog = new ExcelAddIn1.Control.ExDEGADlg();
+                        Code.WPFUtils.CenterWpfWindowInExcel(startDialog);
 
                         // Panes open only when the dialog closes with a true result.
-                        if (excels.ShowDialog().Value)
+                        if (startDialog.ShowDialog().Value)
                         {
-                            BaseReport_meta data = GetReport(Wb.Name);
                             OpenGoToolPane();
                             OpenGoAnalysisToolPane();
                         }
@@ -261,7 +256,7 @@ namespace ExcelAddIn1 {
         private void OpenGoAnalysisToolPane_Metagenome()
         {
             GoAnalysisToolPane.DockPosition = Office.MsoCTPDockPosition.msoCTPDockPositionRight;
-            GoAnalysisToolPane.Width = (int)( 500 );
+            GoAnalysisToolPane.Width = 500;
             GoAnalysisToolPane.Visible = true;
         }
         private void OpenGoToolPane_Metagenome()
@@ -333,7 +328,7 @@ namespace ExcelAddIn1 {
             Application.AfterCalculate += Application_AfterCalculate;
             Application.SheetBeforeRightClick += Application_SheetBeforeRightClick;
 
-            Monitor = new ExcelAddIn1.Code.WorkbookClosedMonitor(Application);
+            Monitor = new WorkbookClosedMonitor(Application);
             Monitor.WorkbookClosed += OnApplication_WorkbookClosed;
 
             DefineShortcutMenu();
@@ -399,7 +394,7 @@ namespace ExcelAddIn1 {
             GoToolPane.DockPosition = Office.MsoCTPDockPosition.msoCTPDockPositionLeft;
             GoToolPane.Visible = true;
             // Fixed 300 width; the metagenome variant of the analysis pane uses 500.
-            GoToolPane.Width = (int)(300);
+            GoToolPane.Width = 300;
             Globals.Ribbons.Ribbon2.GOTool.Checked = true;
         }
         public void CloseGoToolPane()
@@ -434,7 +429,7 @@ namespace ExcelAddIn1 {
         public void OpenGoAnalysisToolPane()
         {
             GoAnalysisToolPane.DockPosition = Office.MsoCTPDockPosition.msoCTPDockPositionRight;
-            GoAnalysisToolPane.Width = (int)( 300 );
+            GoAnalysisToolPane.Width = 300;
             GoAnalysisToolPane.Visible = true;
             Globals.Ribbons.Ribbon2.DEGTool.Checked = true;
         }
@@ -513,7 +508,7 @@ namespace ExcelAddIn1 {
         private Office.CommandBarControl split;
 
         [Obsolete]
-        private void writeToText_Click(Microsoft.Office.Core.CommandBarButton Ctrl,
+        private void writeToText_Click(Office.CommandBarButton Ctrl,
             ref Boolean CancelDefault)
         {
             try
@@ -522,7 +517,7 @@ namespace ExcelAddIn1 {
                 // hh is the 12-hour clock with no AM/PM marker.
                 string date = dt.ToString("dMMMMyyyy_hh.mm.ss");
 
-                string path = System.Environment.GetFolderPath
+                string path = Environment.GetFolderPath
                     (Environment.SpecialFolder.Personal) + @"\\" + date + ".txt";
 
                 StreamWriter writeText = new StreamWriter(path);

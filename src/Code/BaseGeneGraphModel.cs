@@ -36,19 +36,19 @@ namespace ExcelAddIn1.Code
             }
         }
 
-        public void AddGene(string addGeneSymbol)
+        public void AddGene(string geneId)
         {
             // All three lists are appended together, so index i refers to the same gene in each.
-            string geneSymbol = ReportData.GetGeneSymbolWithID(addGeneSymbol);
+            string geneSymbol = ReportData.GetGeneSymbolWithID(geneId);
             if (!geneSymbols.Contains(geneSymbol))
             {
 
 
                 geneSymbols.Add(geneSymbol);
 
-                expressionInfos.Add(controller.GetExpressionValue(addGeneSymbol));
+                expressionInfos.Add(controller.GetExpressionValue(geneId));
 
-                foldchangeInfos.Add(controller.GetFoldchange(addGeneSymbol));
+                foldchangeInfos.Add(controller.GetFoldchange(geneId));
             }
             
         }

@@ -36,10 +36,7 @@ namespace ExcelAddIn1.Code
         /// </summary>
         public static Color GetColorByIndex(int i)
         {
-
-            int mIndex = i % TotalCount;
-
-            return Colors[mIndex];
+            return Colors[i % TotalCount];
         }
     }
 }

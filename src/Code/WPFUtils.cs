@@ -16,11 +16,11 @@ namespace ExcelAddIn1.Code
         {
             var wih = new WindowInteropHelper(wpfDialog);
             wih.Owner = new IntPtr(Globals.ExDEGAAddIn.Application.Hwnd);
-            double screenwid = SystemParameters.PrimaryScreenWidth;
-            double screenhit = SystemParameters.PrimaryScreenHeight;
+            double screenWidth = SystemParameters.PrimaryScreenWidth;
+            double screenHeight = SystemParameters.PrimaryScreenHeight;
             wpfDialog.WindowStartupLocation = WindowStartupLocation.Manual;
-            wpfDialog.Left = (screenwid - wpfDialog.Width) / 2;
-            wpfDialog.Top = (screenhit - wpfDialog.Height) / 2;
+            wpfDialog.Left = (screenWidth - wpfDialog.Width) / 2;
+            wpfDialog.Top = (screenHeight - wpfDialog.Height) / 2;
         }
     }
 }

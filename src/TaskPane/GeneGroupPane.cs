@@ -42,7 +42,7 @@ namespace ExcelAddIn1.TaskPane
                 this.report.RemoveAllSelectGeneGroup();
             }
             // Reports that do not implement IReportController, and a null report, skip the update.
-            var ctl = (Object)this.report as IReportController;
+            var ctl = this.report as IReportController;
             ctl?.Update(FeatureType.Both);
         }
 
