@@ -17,7 +17,7 @@ namespace ExcelAddIn1.Control
         RepeatButton upbutton = null;
         RepeatButton downbutton = null;
 
-        string taxnomyType = string.Empty;
+        string taxonomyType = string.Empty;
 
         public DataFilter()
         {
@@ -31,7 +31,7 @@ namespace ExcelAddIn1.Control
 
         private void OnGeneCategoryGraph_Click(object sender, RoutedEventArgs e)
         {
-            Globals.ExDEGAAddIn.CurrentReport.UserInfo.DataFilterViewModel?.OpenGeneCategoryGraph(this.taxnomyType);
+            Globals.ExDEGAAddIn.CurrentReport.UserInfo.DataFilterViewModel?.OpenGeneCategoryGraph(this.taxonomyType);
         }
 
         private void OnUpDown_PreviewKeyDown(object sender, KeyEventArgs e)
@@ -92,8 +92,8 @@ namespace ExcelAddIn1.Control
             ViewModel.DataFilterViewModel dataFilterViewModel = Globals.ExDEGAAddIn.CurrentReport.UserInfo.DataFilterViewModel;
 
             ComboBoxItem selectedItem = (ComboBoxItem)ComboBox1.SelectedItem;
-            taxnomyType = selectedItem.Content.ToString();
-            dataFilterViewModel.TaxoName = taxnomyType;
+            taxonomyType = selectedItem.Content.ToString();
+            dataFilterViewModel.TaxoName = taxonomyType;
         }
     }
 }

@@ -17,7 +17,7 @@ namespace ExcelAddIn1.Control
         RepeatButton upbutton = null;
         RepeatButton downbutton = null;
 
-        string taxnomyType = string.Empty;
+        string taxonomyType = string.Empty;
 
         public DataFilters()
         {
@@ -31,7 +31,7 @@ namespace ExcelAddIn1.Control
 
         private void OnGeneCategoryGraph_Click(object sender, RoutedEventArgs e)
         {
-            Globals.ExDEGAAddIn.CurrentReport.UserInfo.DataFilterViewModel?.OpenGeneCategoryGraph(this.taxnomyType);
+            Globals.ExDEGAAddIn.CurrentReport.UserInfo.DataFilterViewModel?.OpenGeneCategoryGraph(this.taxonomyType);
         }
 
         private void OnUpDown_PreviewKeyDown(object sender, KeyEventArgs e)
@@ -46,21 +46,21 @@ namespace ExcelAddIn1.Control
 
         private void upbutton_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-            ViewModel.DataFiltersViewModel dataFilterViewModel = Globals.ExDEGAAddIn.CurrentReport.UserInfo.DataFiltersViewModel;
+            ViewModel.DataFiltersViewModel dataFiltersViewModel = Globals.ExDEGAAddIn.CurrentReport.UserInfo.DataFiltersViewModel;
 
             RepeatButton repb = sender as RepeatButton;
             List<float> pList = new List<float>() { 0.001f, 0.005f, 0.01f, 0.05f, 0.1f, 0.5f, 1.0f };
             if (repb.Name == "upbutton")
             {
-                int index = pList.IndexOf(dataFilterViewModel.pValue);
+                int index = pList.IndexOf(dataFiltersViewModel.pValue);
                 index = Math.Min(index + 1, pList.Count - 1);
-                dataFilterViewModel.pValue = pList[index];
+                dataFiltersViewModel.pValue = pList[index];
             }
             else
             {
-                int index = pList.IndexOf(dataFilterViewModel.pValue);
+                int index = pList.IndexOf(dataFiltersViewModel.pValue);
                 index = Math.Max(index - 1, 0);
-                dataFilterViewModel.pValue = pList[index];
+                dataFiltersViewModel.pValue = pList[index];
             }
         }
 

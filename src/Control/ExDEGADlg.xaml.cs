@@ -259,7 +259,7 @@ namespace ExcelAddIn1.Control
             }
         }
 
-        private void RunSetupFile(bool test_vertion)
+        private void RunSetupFile(bool test_version)
         {
             ProcessStartInfo info = new ProcessStartInfo();
             info.FileName = this.directoryPath + "setup.exe";
@@ -279,7 +279,7 @@ namespace ExcelAddIn1.Control
                 {
                     string version = Globals.ExDEGAAddIn.Version;
 
-                    if (test_vertion || ExDEGAUpdater.New.Equals(version))
+                    if (test_version || ExDEGAUpdater.New.Equals(version))
                     {
                         IsUpdateEnabled = false;
                         MessageBoxResult boxResult =

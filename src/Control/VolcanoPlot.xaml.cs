@@ -100,83 +100,77 @@ namespace ExcelAddIn1.Control
         /// </summary>
         private void UpdateGraph()
         {
-            var seri = (this.DataContext as VolcanoPlotViewModel);
+            var viewModel = (this.DataContext as VolcanoPlotViewModel);
 
-            seri.Update();
+            viewModel.Update();
             //グリッド線の表示非表示切り替え
-            seri.IfShowGridLine = ShowGridLine;
+            viewModel.IfShowGridLine = ShowGridLine;
 
             
             // Only "Red", "Blue" and "Green" are recognised here; any other name keeps the
             // defaults of red for up and green for down.
-            System.Windows.Media.Color b = Colors.Red;
-            System.Windows.Media.Color g = Colors.Green;
-            if (seri.UpColor == "Red")
+            Color upColor = Colors.Red;
+            Color downColor = Colors.Green;
+            if (viewModel.UpColor == "Red")
             {
-                b = Colors.Red;
+                upColor = Colors.Red;
             }
-            if (seri.UpColor == "Blue")
+            if (viewModel.UpColor == "Blue")
             {
-                b = Colors.Blue;
+                upColor = Colors.Blue;
             }
-            if (seri.UpColor == "Green")
+            if (viewModel.UpColor == "Green")
             {
-                b = Colors.Green;
+                upColor = Colors.Green;
             }
-            if (seri.DownColor == "Red")
+            if (viewModel.DownColor == "Red")
             {
-                g = Colors.Red;
+                downColor = Colors.Red;
             }
-            if (seri.DownColor == "Blue")
+            if (viewModel.DownColor == "Blue")
             {
-                g = Colors.Blue;
+                downColor = Colors.Blue;
             }
-            if (seri.DownColor == "Green")
+            if (viewModel.DownColor == "Green")
             {
-                g = Colors.Green;
+                downColor = Colors.Green;
             }
 
-            List<System.Windows.Media.Color> gs = new List<Color>();
-            gs = ColorUtils.RgbLinearInterpolate(g, Colors.Black, b, 101);
-            System.Windows.Media.Color c = b;
             var colorModel = new ChartColorModel();
             // Adds one brush per point, so the number of custom brushes equals the number of up
             // points.
-            foreach (ScatterModel data in seri.UpPoints)
+            foreach (ScatterModel data in viewModel.UpPoints)
             {
-                colorModel.CustomBrushes.Add(new SolidColorBrush(c));
+                colorModel.CustomBrushes.Add(new SolidColorBrush(upColor));
             }
             UpSeries.ColorModel = null;
             UpSeries.ColorModel = colorModel;
 
-            System.Windows.Media.Color c2 = g;
             var colorModel2 = new ChartColorModel();
-            foreach (ScatterModel data in seri.DnPoints)
+            foreach (ScatterModel data in viewModel.DnPoints)
             {
-                colorModel2.CustomBrushes.Add(new SolidColorBrush(c2));
+                colorModel2.CustomBrushes.Add(new SolidColorBrush(downColor));
             }
             DnSeries.ColorModel = null;
             DnSeries.ColorModel = colorModel2;
 
-            System.Windows.Media.Color c3 = b;
             var colorModel3 = new ChartColorModel();
-            colorModel3.CustomBrushes.Add(new SolidColorBrush(c3));
+            colorModel3.CustomBrushes.Add(new SolidColorBrush(upColor));
             UpLine.ColorModel = null;
             UpLine.ColorModel = colorModel3;
 
-            System.Windows.Media.Color c4 = g;
             var colorModel4 = new ChartColorModel();
-            colorModel4.CustomBrushes.Add(new SolidColorBrush(c4));
+            colorModel4.CustomBrushes.Add(new SolidColorBrush(downColor));
             DnLine.ColorModel = null;
             DnLine.ColorModel = colorModel4;
 
             // UpColor and DownColor must be strings that BrushConverter can parse, or
             // ConvertFromString throws.
-            UpSeries.Interior = (System.Windows.Media.SolidColorBrush)(new System.Windows.Media.BrushConverter()).ConvertFromString(seri.UpColor);
-            DnSeries.Interior = (System.Windows.Media.SolidColorBrush)(new System.Windows.Media.BrushConverter()).ConvertFromString(seri.DownColor);
+            UpSeries.Interior = (SolidColorBrush)(new System.Windows.Media.BrushConverter()).ConvertFromString(viewModel.UpColor);
+            DnSeries.Interior = (SolidColorBrush)(new System.Windows.Media.BrushConverter()).ConvertFromString(viewModel.DownColor);
 
-            DnLine.Interior = (System.Windows.Media.SolidColorBrush)(new System.Windows.Media.BrushConverter()).ConvertFromString(seri.DownColor);
-            UpLine.Interior = (System.Windows.Media.SolidColorBrush)(new System.Windows.Media.BrushConverter()).ConvertFromString(seri.UpColor);
+            DnLine.Interior = (SolidColorBrush)(new System.Windows.Media.BrushConverter()).ConvertFromString(viewModel.DownColor);
+            UpLine.Interior = (SolidColorBrush)(new System.Windows.Media.BrushConverter()).ConvertFromString(viewModel.UpColor);
         }
 
         /// <summary>
@@ -186,9 +180,9 @@ namespace ExcelAddIn1.Control
         /// </summary>
         void Save(FrameworkElement grid, string fileName)
         {
-            FrameworkElement visual = grid as FrameworkElement;
+            FrameworkElement visual = grid;
             string extension = null;
-            extension = new System.IO.FileInfo(fileName).Extension.ToLower(CultureInfo.InvariantCulture);
+            extension = new FileInfo(fileName).Extension.ToLower(CultureInfo.InvariantCulture);
             BitmapEncoder encoder = null;
 
             switch (extension)
@@ -289,8 +283,8 @@ namespace ExcelAddIn1.Control
         private void OnAnnotationDelete_Click(object sender, RoutedEventArgs e)
         {
             Debug.WriteLine("DeleteCommand");
-            var context = sender as System.Windows.Controls.MenuItem;
-            AnnotationDelete((string)context.DataContext);
+            var menuItem = sender as System.Windows.Controls.MenuItem;
+            AnnotationDelete((string)menuItem.DataContext);
         }
 
         /// <summary>

@@ -37,11 +37,11 @@ namespace ExcelAddIn1.Control.GeneSelector {
         /// </summary>
         private void SetData() {
             allData = Globals.ExDEGAAddIn.CurrentReport.GetDataTable();
-            List<string> arrPhylum = new List<string>();
-            arrPhylum.Add("Phylum"); arrPhylum.Add("Class"); arrPhylum.Add("Order");
-            arrPhylum.Add("Family"); arrPhylum.Add("Genus"); arrPhylum.Add("Species");
-            for (int i = 0; i < arrPhylum.Count; i++) {
-                FillData(arrPhylum[i]);
+            List<string> ranks = new List<string>();
+            ranks.Add("Phylum"); ranks.Add("Class"); ranks.Add("Order");
+            ranks.Add("Family"); ranks.Add("Genus"); ranks.Add("Species");
+            for (int i = 0; i < ranks.Count; i++) {
+                FillData(ranks[i]);
             }
         }
 
@@ -51,9 +51,6 @@ namespace ExcelAddIn1.Control.GeneSelector {
         /// duplicate-column error.
         /// </summary>
         private void FillData(string taxon) {
-            string[] columnNames = allData.Columns.Cast<DataColumn>()
-                                 .Select(dc => dc.ColumnName)
-                                 .ToArray();
             List<string> dataAll = new List<string>();
             // A DBNull cell becomes an empty string through ToString, so an empty entry can appear
             // in the list. Distinct below keeps only the first occurrence of each value, in row
@@ -64,21 +61,19 @@ namespace ExcelAddIn1.Control.GeneSelector {
                 // the indexer throws while the control is being built.
                 dataAll.Add((row as DataRow)[taxon + "_Taxon"].ToString());
             }
-            IEnumerable<string> distinctValues = dataAll.Distinct();
-
             if (taxon.Equals("Phylum")) {
                 IEnumerable<string> distinctValues1 = dataAll.Distinct();
                 dt1.Columns.Add(new DataColumn("TaxonName"));
-                foreach (string dt in distinctValues1) {
+                foreach (string taxonName in distinctValues1) {
                     DataRow row = dt1.NewRow();
                     // The value "." is left out of the list, so it can never be ticked and never
                     // appears in a filter expression.
-                    if (dt != ".") {
-                        row["TaxonName"] = dt;
+                    if (taxonName != ".") {
+                        row["TaxonName"] = taxonName;
                         // The row is added from the string itself, which puts it in the single
                         // TaxonName column. The NewRow object above only receives the value and is
                         // never added.
-                        dt1.Rows.Add(dt);
+                        dt1.Rows.Add(taxonName);
                     }
                 }
                 dataGrid1.ItemsSource = dt1.DefaultView;
@@ -87,11 +82,11 @@ namespace ExcelAddIn1.Control.GeneSelector {
             if (taxon.Equals("Class")) {
                 IEnumerable<string> distinctValues1 = dataAll.Distinct();
                 dt2.Columns.Add(new DataColumn("TaxonName"));
-                foreach (string dt in distinctValues1) {
+                foreach (string taxonName in distinctValues1) {
                     DataRow row = dt2.NewRow();
-                    if (dt != ".") {
-                        row["TaxonName"] = dt;
-                        dt2.Rows.Add(dt);
+                    if (taxonName != ".") {
+                        row["TaxonName"] = taxonName;
+                        dt2.Rows.Add(taxonName);
                     }
                 }
                 dataGrid2.ItemsSource = dt2.DefaultView;
@@ -100,11 +95,11 @@ namespace ExcelAddIn1.Control.GeneSelector {
             if (taxon.Equals("Order")) {
                 IEnumerable<string> distinctValues1 = dataAll.Distinct();
                 dt3.Columns.Add(new DataColumn("TaxonName"));
-                foreach (string dt in distinctValues1) {
+                foreach (string taxonName in distinctValues1) {
                     DataRow row = dt3.NewRow();
-                    if (dt != ".") {
-                        row["TaxonName"] = dt;
-                        dt3.Rows.Add(dt);
+                    if (taxonName != ".") {
+                        row["TaxonName"] = taxonName;
+                        dt3.Rows.Add(taxonName);
                     }
                 }
                 dataGrid3.ItemsSource = dt3.DefaultView;
@@ -113,11 +108,11 @@ namespace ExcelAddIn1.Control.GeneSelector {
             if (taxon.Equals("Family")) {
                 IEnumerable<string> distinctValues1 = dataAll.Distinct();
                 dt4.Columns.Add(new DataColumn("TaxonName"));
-                foreach (string dt in distinctValues1) {
+                foreach (string taxonName in distinctValues1) {
                     DataRow row = dt4.NewRow();
-                    if (dt != ".") {
-                        row["TaxonName"] = dt;
-                        dt4.Rows.Add(dt);
+                    if (taxonName != ".") {
+                        row["TaxonName"] = taxonName;
+                        dt4.Rows.Add(taxonName);
                     }
                 }
                 dataGrid4.ItemsSource = dt4.DefaultView;
@@ -126,11 +121,11 @@ namespace ExcelAddIn1.Control.GeneSelector {
             if (taxon.Equals("Genus")) {
                 IEnumerable<string> distinctValues1 = dataAll.Distinct();
                 dt5.Columns.Add(new DataColumn("TaxonName"));
-                foreach (string dt in distinctValues1) {
+                foreach (string taxonName in distinctValues1) {
                     DataRow row = dt5.NewRow();
-                    if (dt != ".") {
-                        row["TaxonName"] = dt;
-                        dt5.Rows.Add(dt);
+                    if (taxonName != ".") {
+                        row["TaxonName"] = taxonName;
+                        dt5.Rows.Add(taxonName);
                     }
                 }
                 dataGrid5.ItemsSource = dt5.DefaultView;
@@ -139,11 +134,11 @@ namespace ExcelAddIn1.Control.GeneSelector {
             if (taxon.Equals("Species")) {
                 IEnumerable<string> distinctValues1 = dataAll.Distinct();
                 dt6.Columns.Add(new DataColumn("TaxonName"));
-                foreach (string dt in distinctValues1) {
+                foreach (string taxonName in distinctValues1) {
                     DataRow row = dt6.NewRow();
-                    if (dt != ".") {
-                        row["TaxonName"] = dt;
-                        dt6.Rows.Add(dt);
+                    if (taxonName != ".") {
+                        row["TaxonName"] = taxonName;
+                        dt6.Rows.Add(taxonName);
                     }
                 }
                 dataGrid6.ItemsSource = dt6.DefaultView;
@@ -159,18 +154,18 @@ namespace ExcelAddIn1.Control.GeneSelector {
         /// left in place.
         /// </summary>
         private void OnAllDataView(object sender, RoutedEventArgs e) {
-            var currenrReport = Globals.ExDEGAAddIn.CurrentReport;
-            var items = currenrReport.UserInfo.DataFilterViewModel;
-            items?.UnSelectAll();
-            var items2 = currenrReport.UserInfo.DataFiltersViewModel;
-            items2?.UnSelectAll();
+            var currentReport = Globals.ExDEGAAddIn.CurrentReport;
+            var dataFilterViewModel = currentReport.UserInfo.DataFilterViewModel;
+            dataFilterViewModel?.UnSelectAll();
+            var dataFiltersViewModel = currentReport.UserInfo.DataFiltersViewModel;
+            dataFiltersViewModel?.UnSelectAll();
             // Filter runs after both view models have been unselected, so it applies with no
             // selections. It is skipped when DataFilterViewModel is null.
-            items?.Filter();
+            dataFilterViewModel?.Filter();
             // Setting IsChecked to false here raises the Unchecked handlers. Each one removes the
             // value from its list, and once a list is empty it calls FilterAllData.
             UnCheckAll();
-            currenrReport.Sheet.AutoFilterMode = false;
+            currentReport.Sheet.AutoFilterMode = false;
         }
 
         /// <summary>
@@ -246,7 +241,7 @@ namespace ExcelAddIn1.Control.GeneSelector {
         private void OnChecked(object sender, RoutedEventArgs e) {
             // 每次按钮的点击都会重新读取report中的数据
             BaseReport_meta c = Globals.ExDEGAAddIn.CurrentReport;
-            var env = c.GetDataTable();
+            var dataTable = c.GetDataTable();
             for (int i = 0; i < dataGrid1.Items.Count; i++) {
                 // GetCellContent returns null for rows whose cells have not been generated, such
                 // as rows scrolled out of view under virtualization. Those rows are skipped, so
@@ -263,18 +258,16 @@ namespace ExcelAddIn1.Control.GeneSelector {
                     }
                 }
             }
-            IEnumerable<string> distinctValues = checkList1.Distinct();
             List<string> itemList = new List<string>();
             // Builds a DataTable filter like Phylum_Taxon IN ('A','B''s'); each quote inside a
             // value is doubled so the expression still parses. For example, a ticked value O'Brien
             // becomes 'O''Brien'.
             var stExpr = "Phylum_Taxon IN ('" + string.Join("','", checkList1.Select(s => s.Replace("'", "''"))) + "')";
-            DataRow[] dataRows = env.Select(stExpr);
+            DataRow[] dataRows = dataTable.Select(stExpr);
             for (int j = 0; j < dataRows.Length; j++) {
                 // The primary key cell is read with as string, so a non-string key becomes null in
                 // the key list.
-                string data = dataRows[j][c.PrimaryKey] as string;
-                itemList.Add(data);
+                itemList.Add(dataRows[j][c.PrimaryKey] as string);
             }
             // Only this Phylum handler stores the matched keys in FindIDS. The handlers for the
             // other ranks do not.
@@ -293,15 +286,14 @@ namespace ExcelAddIn1.Control.GeneSelector {
                 }
             }
             BaseReport_meta c = Globals.ExDEGAAddIn.CurrentReport;
-            var env = c.GetDataTable();
+            var dataTable = c.GetDataTable();
             List<string> itemList = new List<string>();
             // Same expression as in OnChecked, but built after unticked values have been removed.
             // The empty case is still sent to Select, and a zero-row result is handled below.
             var stExpr = "Phylum_Taxon IN ('" + string.Join("','", checkList1.Select(s => s.Replace("'", "''"))) + "')";
-            DataRow[] dataRows = env.Select(stExpr);
+            DataRow[] dataRows = dataTable.Select(stExpr);
             for (int j = 0; j < dataRows.Length; j++) {
-                string data = dataRows[j][c.PrimaryKey] as string;
-                itemList.Add(data);
+                itemList.Add(dataRows[j][c.PrimaryKey] as string);
             }
             // When no ticked value at this rank matches any row, including when nothing is ticked,
             // the report falls back to showing all data instead of filtering to an empty key set.
@@ -317,7 +309,7 @@ namespace ExcelAddIn1.Control.GeneSelector {
         /// </summary>
         private void OnChecked2(object sender, RoutedEventArgs e) {
             BaseReport_meta c = Globals.ExDEGAAddIn.CurrentReport;
-            var env = c.GetDataTable();
+            var dataTable = c.GetDataTable();
             for (int i = 0; i < dataGrid2.Items.Count; i++) {
                 CheckBox myCheckBox = dataGrid2.Columns[0].GetCellContent(dataGrid2.Items[i]) as CheckBox;
                 if (myCheckBox != null) {
@@ -327,13 +319,11 @@ namespace ExcelAddIn1.Control.GeneSelector {
                     }
                 }
             }
-            IEnumerable<string> distinctValues = checkList2.Distinct();
             List<string> itemList = new List<string>();
             var stExpr = "Class_Taxon IN ('" + string.Join("','", checkList2.Select(s => s.Replace("'", "''"))) + "')";
-            DataRow[] dataRows = env.Select(stExpr);
+            DataRow[] dataRows = dataTable.Select(stExpr);
             for (int j = 0; j < dataRows.Length; j++) {
-                string data = dataRows[j][c.PrimaryKey] as string;
-                itemList.Add(data);
+                itemList.Add(dataRows[j][c.PrimaryKey] as string);
             }
             c.FilterWithKey(itemList.ToArray(), true);
         }
@@ -351,13 +341,12 @@ namespace ExcelAddIn1.Control.GeneSelector {
                 }
             }
             BaseReport_meta c = Globals.ExDEGAAddIn.CurrentReport;
-            var env = c.GetDataTable();
+            var dataTable = c.GetDataTable();
             List<string> itemList = new List<string>();
             var stExpr = "Class_Taxon IN ('" + string.Join("','", checkList2.Select(s => s.Replace("'", "''"))) + "')";
-            DataRow[] dataRows = env.Select(stExpr);
+            DataRow[] dataRows = dataTable.Select(stExpr);
             for (int j = 0; j < dataRows.Length; j++) {
-                string data = dataRows[j][c.PrimaryKey] as string;
-                itemList.Add(data);
+                itemList.Add(dataRows[j][c.PrimaryKey] as string);
             }
             if (itemList.Count > 0) {
                 c.FilterWithKey(itemList.ToArray(), true);
@@ -380,13 +369,12 @@ namespace ExcelAddIn1.Control.GeneSelector {
                 }
             }
             BaseReport_meta c = Globals.ExDEGAAddIn.CurrentReport;
-            var env = c.GetDataTable();
+            var dataTable = c.GetDataTable();
             List<string> itemList = new List<string>();
             var stExpr = "Order_Taxon IN ('" + string.Join("','", checkList3.Select(s => s.Replace("'", "''"))) + "')";
-            DataRow[] dataRows = env.Select(stExpr);
+            DataRow[] dataRows = dataTable.Select(stExpr);
             for (int j = 0; j < dataRows.Length; j++) {
-                string data = dataRows[j][c.PrimaryKey] as string;
-                itemList.Add(data);
+                itemList.Add(dataRows[j][c.PrimaryKey] as string);
             }
             if (itemList.Count > 0) {
                 c.FilterWithKey(itemList.ToArray(), true);
@@ -400,7 +388,7 @@ namespace ExcelAddIn1.Control.GeneSelector {
         /// </summary>
         private void OnChecked3(object sender, RoutedEventArgs e) {
             BaseReport_meta c = Globals.ExDEGAAddIn.CurrentReport;
-            var env = c.GetDataTable();
+            var dataTable = c.GetDataTable();
             for (int i = 0; i < dataGrid3.Items.Count; i++) {
                 CheckBox myCheckBox = dataGrid3.Columns[0].GetCellContent(dataGrid3.Items[i]) as CheckBox;
                 if (myCheckBox != null) {
@@ -410,13 +398,11 @@ namespace ExcelAddIn1.Control.GeneSelector {
                     }
                 }
             }
-            IEnumerable<string> distinctValues = checkList3.Distinct();
             List<string> itemList = new List<string>();
             var stExpr = "Order_Taxon IN ('" + string.Join("','", checkList3.Select(s => s.Replace("'", "''"))) + "')";
-            DataRow[] dataRows = env.Select(stExpr);
+            DataRow[] dataRows = dataTable.Select(stExpr);
             for (int j = 0; j < dataRows.Length; j++) {
-                string data = dataRows[j][c.PrimaryKey] as string;
-                itemList.Add(data);
+                itemList.Add(dataRows[j][c.PrimaryKey] as string);
             }
             c.FilterWithKey(itemList.ToArray(), true);
         }
@@ -434,13 +420,12 @@ namespace ExcelAddIn1.Control.GeneSelector {
                 }
             }
             BaseReport_meta c = Globals.ExDEGAAddIn.CurrentReport;
-            var env = c.GetDataTable();
+            var dataTable = c.GetDataTable();
             List<string> itemList = new List<string>();
             var stExpr = "Family_Taxon IN ('" + string.Join("','", checkList4.Select(s => s.Replace("'", "''"))) + "')";
-            DataRow[] dataRows = env.Select(stExpr);
+            DataRow[] dataRows = dataTable.Select(stExpr);
             for (int j = 0; j < dataRows.Length; j++) {
-                string data = dataRows[j][c.PrimaryKey] as string;
-                itemList.Add(data);
+                itemList.Add(dataRows[j][c.PrimaryKey] as string);
             }
             if (itemList.Count > 0) {
                 c.FilterWithKey(itemList.ToArray(), true);
@@ -454,7 +439,7 @@ namespace ExcelAddIn1.Control.GeneSelector {
         /// </summary>
         private void OnChecked4(object sender, RoutedEventArgs e) {
             BaseReport_meta c = Globals.ExDEGAAddIn.CurrentReport;
-            var env = c.GetDataTable();
+            var dataTable = c.GetDataTable();
             for (int i = 0; i < dataGrid4.Items.Count; i++) {
                 CheckBox myCheckBox = dataGrid4.Columns[0].GetCellContent(dataGrid4.Items[i]) as CheckBox;
                 if (myCheckBox != null) {
@@ -464,13 +449,11 @@ namespace ExcelAddIn1.Control.GeneSelector {
                     }
                 }
             }
-            IEnumerable<string> distinctValues = checkList4.Distinct();
             List<string> itemList = new List<string>();
             var stExpr = "Family_Taxon IN ('" + string.Join("','", checkList4.Select(s => s.Replace("'", "''"))) + "')";
-            DataRow[] dataRows = env.Select(stExpr);
+            DataRow[] dataRows = dataTable.Select(stExpr);
             for (int j = 0; j < dataRows.Length; j++) {
-                string data = dataRows[j][c.PrimaryKey] as string;
-                itemList.Add(data);
+                itemList.Add(dataRows[j][c.PrimaryKey] as string);
             }
             c.FilterWithKey(itemList.ToArray(), true);
         }
@@ -489,13 +472,12 @@ namespace ExcelAddIn1.Control.GeneSelector {
                 }
             }
             BaseReport_meta c = Globals.ExDEGAAddIn.CurrentReport;
-            var env = c.GetDataTable();
+            var dataTable = c.GetDataTable();
             List<string> itemList = new List<string>();
             var stExpr = "Genus_Taxon IN ('" + string.Join("','", checkList5.Select(s => s.Replace("'", "''"))) + "')";
-            DataRow[] dataRows = env.Select(stExpr);
+            DataRow[] dataRows = dataTable.Select(stExpr);
             for (int j = 0; j < dataRows.Length; j++) {
-                string data = dataRows[j][c.PrimaryKey] as string;
-                itemList.Add(data);
+                itemList.Add(dataRows[j][c.PrimaryKey] as string);
             }
             if (itemList.Count > 0) {
                 c.FilterWithKey(itemList.ToArray(), true);
@@ -509,7 +491,7 @@ namespace ExcelAddIn1.Control.GeneSelector {
         /// </summary>
         private void OnChecked5(object sender, RoutedEventArgs e) {
             BaseReport_meta c = Globals.ExDEGAAddIn.CurrentReport;
-            var env = c.GetDataTable();
+            var dataTable = c.GetDataTable();
             for (int i = 0; i < dataGrid5.Items.Count; i++) {
                 CheckBox myCheckBox = dataGrid5.Columns[0].GetCellContent(dataGrid5.Items[i]) as CheckBox;
                 if (myCheckBox != null) {
@@ -519,13 +501,11 @@ namespace ExcelAddIn1.Control.GeneSelector {
                     }
                 }
             }
-            IEnumerable<string> distinctValues = checkList5.Distinct();
             List<string> itemList = new List<string>();
             var stExpr = "Genus_Taxon IN ('" + string.Join("','", checkList5.Select(s => s.Replace("'", "''"))) + "')";
-            DataRow[] dataRows = env.Select(stExpr);
+            DataRow[] dataRows = dataTable.Select(stExpr);
             for (int j = 0; j < dataRows.Length; j++) {
-                string data = dataRows[j][c.PrimaryKey] as string;
-                itemList.Add(data);
+                itemList.Add(dataRows[j][c.PrimaryKey] as string);
             }
             c.FilterWithKey(itemList.ToArray(), true);
         }
@@ -544,13 +524,12 @@ namespace ExcelAddIn1.Control.GeneSelector {
                 }
             }
             BaseReport_meta c = Globals.ExDEGAAddIn.CurrentReport;
-            var env = c.GetDataTable();
+            var dataTable = c.GetDataTable();
             List<string> itemList = new List<string>();
             var stExpr = "Species_Taxon IN ('" + string.Join("','", checkList6.Select(s => s.Replace("'", "''"))) + "')";
-            DataRow[] dataRows = env.Select(stExpr);
+            DataRow[] dataRows = dataTable.Select(stExpr);
             for (int j = 0; j < dataRows.Length; j++) {
-                string data = dataRows[j][c.PrimaryKey] as string;
-                itemList.Add(data);
+                itemList.Add(dataRows[j][c.PrimaryKey] as string);
             }
             if (itemList.Count > 0) {
                 c.FilterWithKey(itemList.ToArray(), true);
@@ -564,7 +543,7 @@ namespace ExcelAddIn1.Control.GeneSelector {
         /// </summary>
         private void OnChecked6(object sender, RoutedEventArgs e) {
             BaseReport_meta c = Globals.ExDEGAAddIn.CurrentReport;
-            var env = c.GetDataTable();
+            var dataTable = c.GetDataTable();
             for (int i = 0; i < dataGrid6.Items.Count; i++) {
                 CheckBox myCheckBox = dataGrid6.Columns[0].GetCellContent(dataGrid6.Items[i]) as CheckBox;
                 if (myCheckBox != null) {
@@ -574,13 +553,11 @@ namespace ExcelAddIn1.Control.GeneSelector {
                     }
                 }
             }
-            IEnumerable<string> distinctValues = checkList6.Distinct();
             List<string> itemList = new List<string>();
             var stExpr = "Species_Taxon IN ('" + string.Join("','", checkList6.Select(s => s.Replace("'", "''"))) + "')";
-            DataRow[] dataRows = env.Select(stExpr);
+            DataRow[] dataRows = dataTable.Select(stExpr);
             for (int j = 0; j < dataRows.Length; j++) {
-                string data = dataRows[j][c.PrimaryKey] as string;
-                itemList.Add(data);
+                itemList.Add(dataRows[j][c.PrimaryKey] as string);
             }
             c.FilterWithKey(itemList.ToArray(), true);
         }

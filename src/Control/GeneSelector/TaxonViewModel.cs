@@ -45,31 +45,25 @@ namespace ExcelAddIn1.Control.GeneSelector
         public DataTable GetDataTable(string taxonID)
         {
             DataTable dataTable = Globals.ExDEGAAddIn.CurrentReport.GetDataTable();
-            string[] columnNames = dataTable.Columns.Cast<DataColumn>()
-                                  .Select(dc => dc.ColumnName)
-                                  .ToArray();
-            List<string> foldevalues = new List<string>();
+            List<string> taxonValues = new List<string>();
 
             foreach (DataRow row in dataTable.Rows)
             {
-                foldevalues.Add(row[taxonID + "_Taxon"].ToString());
+                taxonValues.Add(row[taxonID + "_Taxon"].ToString());
             }
 
             DataTable dataTable2 = new DataTable();
             dataTable2.Columns.Add(taxonID, typeof(string));
 
-            columnNames = dataTable2.Columns.Cast<DataColumn>()
-                                  .Select(dc => dc.ColumnName)
-                                  .ToArray();
 
 
-            DataRow rowEscapePhenotype = null;
-            foreach (var fv in foldevalues.Distinct())
+            DataRow newRow = null;
+            foreach (var value in taxonValues.Distinct())
             {
 
-                rowEscapePhenotype = dataTable2.NewRow();
-                rowEscapePhenotype[taxonID] = fv;
-                dataTable2.Rows.Add(rowEscapePhenotype);
+                newRow = dataTable2.NewRow();
+                newRow[taxonID] = value;
+                dataTable2.Rows.Add(newRow);
             }
 
             System.Diagnostics.Debug.WriteLine(dataTable2.Rows.Count);

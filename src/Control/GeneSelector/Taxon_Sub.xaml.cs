@@ -68,28 +68,24 @@ namespace ExcelAddIn1.Control.GeneSelector
         {
             
 
-            string[] columnNames = allData.Columns.Cast<DataColumn>()
-                  .Select(dc => dc.ColumnName)
-                  .ToArray();
-            List<string> foldevalues = new List<string>();
+            List<string> taxonValues = new List<string>();
 
             foreach (DataRow row in allData.Rows)
             {
-                foldevalues.Add(row[taxon + "_Taxon"].ToString());
+                taxonValues.Add(row[taxon + "_Taxon"].ToString());
             }
 
-            IEnumerable<string> studies = foldevalues.Distinct();
 
 
             if (taxon.Equals("Phylum"))
             {
-                IEnumerable<string> studies1 = foldevalues.Distinct();
+                IEnumerable<string> distinctValues1 = taxonValues.Distinct();
 
               
 
                 dt1.Columns.Add(new DataColumn("TaxonName")); //Creaa na culumn
 
-                foreach (string st in studies1)
+                foreach (string st in distinctValues1)
                 {
                     DataRow dr = dt1.NewRow();
 
@@ -113,11 +109,11 @@ namespace ExcelAddIn1.Control.GeneSelector
             {
 
 
-                IEnumerable<string> studies2 = foldevalues.Distinct();
+                IEnumerable<string> distinctValues2 = taxonValues.Distinct();
 
                 dt2.Columns.Add(new DataColumn("TaxonName")); //Creaa na culumn
 
-                foreach (string st in studies2)
+                foreach (string st in distinctValues2)
                 {
 
 
@@ -140,11 +136,11 @@ namespace ExcelAddIn1.Control.GeneSelector
             {
 
 
-                IEnumerable<string> studies3 = foldevalues.Distinct();
+                IEnumerable<string> distinctValues3 = taxonValues.Distinct();
 
                 dt3.Columns.Add(new DataColumn("TaxonName")); //Creaa na culumn
 
-                foreach (string st in studies3)
+                foreach (string st in distinctValues3)
                 {
 
 
@@ -168,11 +164,11 @@ namespace ExcelAddIn1.Control.GeneSelector
             {
 
 
-                IEnumerable<string> studies4 = foldevalues.Distinct();
+                IEnumerable<string> distinctValues4 = taxonValues.Distinct();
 
                 dt4.Columns.Add(new DataColumn("TaxonName")); //Creaa na culumn
 
-                foreach (string st in studies4)
+                foreach (string st in distinctValues4)
                 {
 
 
@@ -199,11 +195,11 @@ namespace ExcelAddIn1.Control.GeneSelector
             {
 
 
-                IEnumerable<string> studies5 = foldevalues.Distinct();
+                IEnumerable<string> distinctValues5 = taxonValues.Distinct();
 
                 dt5.Columns.Add(new DataColumn("TaxonName")); //Creaa na culumn
 
-                foreach (string st in studies5)
+                foreach (string st in distinctValues5)
                 {
 
 
@@ -226,11 +222,11 @@ namespace ExcelAddIn1.Control.GeneSelector
             {
 
 
-                IEnumerable<string> studies6 = foldevalues.Distinct();
+                IEnumerable<string> distinctValues6 = taxonValues.Distinct();
 
                 dt6.Columns.Add(new DataColumn("TaxonName")); //Creaa na culumn
 
-                foreach (string st in studies6)
+                foreach (string st in distinctValues6)
                 {
                     DataRow dr = dt6.NewRow();
 
