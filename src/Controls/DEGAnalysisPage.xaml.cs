@@ -61,8 +61,6 @@ namespace ExcelAddIn1.Controls
 
         private void InitControlMenu()
         {
-            ComboBoxItem item = null;
-            IReportInfo info = report as IReportInfo;
             GeneGraphTitle = (report as IReportInfo_meta)?.GeneGraphTitle;
             OnPropertyChanged("GeneGraphTitle");
 
@@ -107,7 +105,7 @@ namespace ExcelAddIn1.Controls
         /// </summary>
         void OnGeneSearch_Click(object sender, RoutedEventArgs e)
         {
-            Range firstFind = null;
+            Range currentFind = null;
             Range rng = null;
             if (string.IsNullOrEmpty(GeneSearch))
             {
@@ -122,50 +120,50 @@ namespace ExcelAddIn1.Controls
                 report.FilterAllData(true);
                 rng = report.Sheet.UsedRange;
                 // When nothing matches, Find returns null and the no-match message is shown.
-                firstFind = rng.Find(GeneSearch, Type.Missing, Type.Missing, XlLookAt.xlPart, Type.Missing, XlSearchDirection.xlNext, Type.Missing, Type.Missing, Type.Missing);
-                if (firstFind == null)
+                currentFind = rng.Find(GeneSearch, Type.Missing, Type.Missing, XlLookAt.xlPart, Type.Missing, XlSearchDirection.xlNext, Type.Missing, Type.Missing, Type.Missing);
+                if (currentFind == null)
                 {
                     MessageBox.Show("매치되는 데이터가 없습니다.");
                     return;
                 }
 
-                var founded = new List<int>();
+                var foundRows = new List<int>();
                 // Find wraps around at the end of the range, so the loop stops when FindNext
                 // returns to this first address.
-                string lastAddress = firstFind.get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing);
+                string firstAddress = currentFind.get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing);
 
                 do
                 {
                     // Rows 1 and 2 are skipped, so matches there are neither counted nor filtered.
-                    if (firstFind.Row <= 2)
+                    if (currentFind.Row <= 2)
                     {
-                        Range next = rng.FindNext(firstFind);
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(firstFind);
-                        firstFind = next;
+                        Range next = rng.FindNext(currentFind);
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(currentFind);
+                        currentFind = next;
                         continue;
                     }
 
                     // A row that matches in several cells is counted once. Rows are stored as row
                     // - 2, so sheet row 3 becomes 1.
-                    if (!founded.Contains(firstFind.Row - 2))
+                    if (!foundRows.Contains(currentFind.Row - 2))
                     {
-                        founded.Add(firstFind.Row - 2);                        
+                        foundRows.Add(currentFind.Row - 2);                        
                     }
                     
-                    Range nextFind = rng.FindNext(firstFind);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(firstFind);
-                    firstFind = nextFind;
+                    Range nextFind = rng.FindNext(currentFind);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(currentFind);
+                    currentFind = nextFind;
                 }
-                while (firstFind.get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing) != lastAddress);
+                while (currentFind.get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing) != firstAddress);
                 
 
-                var actionResult = MessageBox.Show("Match Count: " + founded.Count.ToString(), "찾기 결과", MessageBoxButton.YesNo);
+                var actionResult = MessageBox.Show("Match Count: " + foundRows.Count.ToString(), "찾기 결과", MessageBoxButton.YesNo);
 
                 if (actionResult == MessageBoxResult.Yes)
                 {
                     var rowArray = report.GetKeyData(false);
                     var keyList = new List<string>();
-                    foreach (var row in founded)
+                    foreach (var row in foundRows)
                     {
                         // The stored index is one-based against the key array: sheet row 3 is
                         // stored as 1 and reads rowArray[0]. This relies on key data starting at
@@ -177,7 +175,7 @@ namespace ExcelAddIn1.Controls
                 }
                 else
                 {
-                    founded.Clear();
+                    foundRows.Clear();
                 }
             }
             catch (Exception e1)
@@ -189,8 +187,8 @@ namespace ExcelAddIn1.Controls
                 Globals.ExDEGAAddIn.Application.ScreenUpdating = true;
                 // Earlier Ranges of the search are released as it goes; the last one and the used
                 // range are released here.
-                if (firstFind != null)
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(firstFind);
+                if (currentFind != null)
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(currentFind);
                 if (rng != null)
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(rng);
             }
@@ -269,14 +267,14 @@ namespace ExcelAddIn1.Controls
 
         private void Button_Click_4(object sender, RoutedEventArgs e)
         {
-            BarPlot_All page3 = new BarPlot_All();
-            page3.Show();
+            BarPlot_All page = new BarPlot_All();
+            page.Show();
         }
 
         private void button_Click_5(object sender, RoutedEventArgs e)
         {
-            BarPlot_All page3 = new BarPlot_All();
-            page3.Show();
+            BarPlot_All page = new BarPlot_All();
+            page.Show();
         }
 
         /// <summary>
@@ -321,9 +319,9 @@ namespace ExcelAddIn1.Controls
 
                 // Output redirection requires UseShellExecute to be false. The quotes make a path
                 // with spaces arrive as a single argument.
-                Process p = new System.Diagnostics.Process()
+                Process p = new Process()
                 {
-                    StartInfo = new System.Diagnostics.ProcessStartInfo()
+                    StartInfo = new ProcessStartInfo()
                     {
                         FileName = command,
                         Arguments = string.Format(@"""{0}""", path),

@@ -33,7 +33,7 @@ namespace ExcelAddIn1.Controls
 
         private List<string> groups;
 
-        bool ifSeletedGroup = false;
+        bool ifSelectedGroup = false;
         private List<string> selectSampleList = new List<string>();
 
         private string[] rAValues = new string[] { "0.1", "0.2", "0.5", "0.8", "1", "5"};
@@ -136,7 +136,7 @@ namespace ExcelAddIn1.Controls
                     return;
                 }
 
-                ifSeletedGroup = false;
+                ifSelectedGroup = false;
                 selectSampleList.Add(item.GoName);
             }
             else
@@ -159,7 +159,7 @@ namespace ExcelAddIn1.Controls
                     return;
                 }
 
-                ifSeletedGroup = true;
+                ifSelectedGroup = true;
                 selectSampleList.Add(item.GoName);
             }
             else
@@ -176,7 +176,6 @@ namespace ExcelAddIn1.Controls
         void InitRCVController()
         {
             ComboBoxItem item = null;
-            IReportInfo info = report as IReportInfo;
             foreach (string value in rAValues)
             {
                 item = new ComboBoxItem();
@@ -204,13 +203,13 @@ namespace ExcelAddIn1.Controls
         void InitThemeController()
         {
             ComboBoxItem item = null;
-            List<string> tables = new List<string>();
-            tables.Add("Common");
-            tables.Add("Light");
-            tables.Add("Dark");
-            tables.Add("Blank");
+            List<string> themes = new List<string>();
+            themes.Add("Common");
+            themes.Add("Light");
+            themes.Add("Dark");
+            themes.Add("Blank");
 
-            foreach (string name in tables)
+            foreach (string name in themes)
             {
                 item = new ComboBoxItem();
                 item.Content = name;
@@ -280,13 +279,13 @@ namespace ExcelAddIn1.Controls
             switch(report.Info.AnalysisType)
             {
                 case AnalysisType.Extra:
-                    model.Make(report, selectSampleList.ToArray(), ifSeletedGroup, UPFoldchange, DNFoldchange, fc / 100, p);
+                    model.Make(report, selectSampleList.ToArray(), ifSelectedGroup, UPFoldchange, DNFoldchange, fc / 100, p);
                     break;
                 case AnalysisType.MetaGenome:
-                    model.Make(report, selectSampleList.ToArray(), ifSeletedGroup, UPFoldchange, DNFoldchange, fc / 100, p);
+                    model.Make(report, selectSampleList.ToArray(), ifSelectedGroup, UPFoldchange, DNFoldchange, fc / 100, p);
                     break;
                 default:
-                    model.Make(report, selectSampleList.ToArray(), ifSeletedGroup, (float)Math.Log(UPFoldchange,2), (float)Math.Log(DNFoldchange,2), fc / 100, p);
+                    model.Make(report, selectSampleList.ToArray(), ifSelectedGroup, (float)Math.Log(UPFoldchange,2), (float)Math.Log(DNFoldchange,2), fc / 100, p);
                     break;
             }
 
@@ -297,7 +296,7 @@ namespace ExcelAddIn1.Controls
             {
                 // OnView and OnAll are supplied by the host, and the built model is handed over
                 // for display.
-                OnView((IVennDiagramModel)model);
+                OnView(model);
             }
             catch (Exception e1)
             {

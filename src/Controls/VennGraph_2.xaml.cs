@@ -32,9 +32,9 @@ namespace ExcelAddIn1.Controls
         /// These are bound through DataContext = this. SetModel raises PropertyChanged, so values
         /// set after the bindings have first read them are shown once a model is set.
         /// </summary>
-        public System.Windows.Media.SolidColorBrush RegionAColor { get; set; }
-        public System.Windows.Media.SolidColorBrush RegionBColor { get; set; }
-        public System.Windows.Media.SolidColorBrush RegionABColor { get; set; }
+        public SolidColorBrush RegionAColor { get; set; }
+        public SolidColorBrush RegionBColor { get; set; }
+        public SolidColorBrush RegionABColor { get; set; }
 
         /// <summary>
         /// An unknown theme matches no case and leaves every brush null, so the regions get no
@@ -92,7 +92,7 @@ namespace ExcelAddIn1.Controls
         /// Parses "#AARRGGBB". A malformed string throws from ConvertFrom, and the cast throws if
         /// the result is not a SolidColorBrush.
         /// </summary>
-        public System.Windows.Media.SolidColorBrush BrushFromHex(string hexColorString)
+        public SolidColorBrush BrushFromHex(string hexColorString)
         {
             return (SolidColorBrush)new BrushConverter().ConvertFrom(hexColorString); 
         }

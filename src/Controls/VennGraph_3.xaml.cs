@@ -33,13 +33,13 @@ namespace ExcelAddIn1.Controls
         /// These are bound through DataContext = this. SetModel raises PropertyChanged, so values
         /// set after the bindings have first read them are shown once a model is set.
         /// </summary>
-        public System.Windows.Media.SolidColorBrush RegionAColor { get; set; }
-        public System.Windows.Media.SolidColorBrush RegionBColor { get; set; }
-        public System.Windows.Media.SolidColorBrush RegionCColor { get; set; }
-        public System.Windows.Media.SolidColorBrush RegionABColor { get; set; }
-        public System.Windows.Media.SolidColorBrush RegionACColor { get; set; }
-        public System.Windows.Media.SolidColorBrush RegionBCColor { get; set; }
-        public System.Windows.Media.SolidColorBrush RegionABCColor { get; set; }       
+        public SolidColorBrush RegionAColor { get; set; }
+        public SolidColorBrush RegionBColor { get; set; }
+        public SolidColorBrush RegionCColor { get; set; }
+        public SolidColorBrush RegionABColor { get; set; }
+        public SolidColorBrush RegionACColor { get; set; }
+        public SolidColorBrush RegionBCColor { get; set; }
+        public SolidColorBrush RegionABCColor { get; set; }       
 
         /// <summary>
         /// The theme picks a fill set: "Common", "Light", "Dark" or "Blank". Any other value leaves
@@ -123,7 +123,7 @@ namespace ExcelAddIn1.Controls
         /// Parses "#AARRGGBB". For example, "#FFFDD07B" is opaque, with red FD, green D0 and blue
         /// 7B. A malformed string throws from ConvertFrom.
         /// </summary>
-        public System.Windows.Media.SolidColorBrush BrushFromHex(string hexColorString)
+        public SolidColorBrush BrushFromHex(string hexColorString)
         {
             return new BrushConverter().ConvertFrom(hexColorString) as SolidColorBrush;
         }

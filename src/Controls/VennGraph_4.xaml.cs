@@ -272,8 +272,8 @@ namespace ExcelAddIn1.Controls
         {
             // Passing an empty key asks the model for the genes of the whole diagram, the same
             // call OnAll_Click makes when no region is selected.
-            List<string> strs = model.GetAllGenes("");
-            Globals.ExDEGAAddIn.CurrentReport.FilterWithKey(strs.ToArray(), true);
+            List<string> geneKeys = model.GetAllGenes("");
+            Globals.ExDEGAAddIn.CurrentReport.FilterWithKey(geneKeys.ToArray(), true);
         }
 
         public string TSampleA { get; set; }

@@ -33,7 +33,7 @@ namespace ExcelAddIn1.Dialogs
         }
         private void OnLoad(object sender, EventArgs e)
         {
-            GeneGroupPane geneGroupPane = Globals.ExDEGAAddIn.GetGOTool(bookName);
+            Globals.ExDEGAAddIn.GetGOTool(bookName);
             GOAnalysisToolPane goAnalysisToolPane = Globals.ExDEGAAddIn.GetAnalysisTool(bookName);
             // The analysis pane stays disabled while this tool is open; OnFormClosed enables it
             // again.
@@ -107,7 +107,7 @@ namespace ExcelAddIn1.Dialogs
 
         private void OnFormClosed(object sender, FormClosedEventArgs e)
         {
-            GeneGroupPane geneGroupPane = Globals.ExDEGAAddIn.GetGOTool(bookName);
+            Globals.ExDEGAAddIn.GetGOTool(bookName);
             GOAnalysisToolPane goAnalysisToolPane = Globals.ExDEGAAddIn.GetAnalysisTool(bookName);
             goAnalysisToolPane.Page.IsEnabled = true;
             // Passes the full form name, including any part after '|', not just the workbook name.
