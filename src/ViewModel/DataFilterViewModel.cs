@@ -138,7 +138,7 @@ namespace ExcelAddIn1.ViewModel
         }
         public void Filter()
         {
-            var report = (BaseReport_meta)Globals.ExDEGAAddIn.CurrentReport;
+            var report = Globals.ExDEGAAddIn.CurrentReport;
             float relativeAbundance = RelativeAbundance / 100;
             float pValue = this.pValue;
             string filter = string.Empty;
@@ -176,7 +176,7 @@ namespace ExcelAddIn1.ViewModel
         /// </summary>
         public void FilterClear()
         {
-            var report = (BaseReport_meta)Globals.ExDEGAAddIn.CurrentReport;
+            var report = Globals.ExDEGAAddIn.CurrentReport;
             float relativeAbundance = RelativeAbundance / 100;
             float pValue = this.pValue;
             string filter = string.Empty;
@@ -228,7 +228,7 @@ namespace ExcelAddIn1.ViewModel
         /// </summary>
         public void FilterReWrite()
         {
-            var report = (BaseReport_meta)Globals.ExDEGAAddIn.CurrentReport;
+            var report = Globals.ExDEGAAddIn.CurrentReport;
             float relativeAbundance = RelativeAbundance / 100;
             float pValue = this.pValue;
             string filter = string.Empty;

@@ -82,7 +82,7 @@ namespace ExcelAddIn1.ViewModel
         /// </summary>
         public void Filter()
         {
-            var report = (BaseReport_meta)Globals.ExDEGAAddIn.CurrentReport;
+            var report = Globals.ExDEGAAddIn.CurrentReport;
             float relativeAbundance = RelativeAbundance / 100;
             float pValue = this.pValue;
             string filter = string.Empty;

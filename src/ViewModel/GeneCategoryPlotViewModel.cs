@@ -26,25 +26,25 @@ namespace ExcelAddIn1.ViewModel
         /// Builds one pie slice per taxon for each sample in FilterSamples. A slice's percent is
         /// the taxon's summed fold-change count divided by that sample's total, e.g. 30 / 120 = 0.25.
         /// </summary>
-        public void Update( string TaxonType, bool ifGroupChecked)
+        public void Update( string taxonType, bool ifGroupChecked)
         {
             try
             {
                 SalesCollection = new ObservableCollection<Sales>();
                 Data = new List<Model>();
-                var taxon = TaxonType + "_Taxon";
-                var result = Globals.ExDEGAAddIn.CurrentReport;
-                var table = result.GetDataTable();
+                var taxon = taxonType + "_Taxon";
+                var report = Globals.ExDEGAAddIn.CurrentReport;
+                var table = report.GetDataTable();
 
                 // Only rows whose taxon value is in FindTaxon are kept. CopyToDataTable throws
                 // when none match, and the catch swallows that, leaving Data empty.
-                var dt = table.AsEnumerable().Where(r => result.UserInfo.FindTaxon.Contains(r[taxon])).CopyToDataTable();//1. 개체수
+                var dt = table.AsEnumerable().Where(r => report.UserInfo.FindTaxon.Contains(r[taxon])).CopyToDataTable();//1. 개체수
                 // The total is reset for each sample, so each sample is divided by its own sum.
                 int getCategoryFilterCountBefore = 0;
                 DataTable dtAfter = new DataTable();
                 String target = string.Empty;
 
-                foreach (string sample in result.UserInfo.FilterSamples)
+                foreach (string sample in report.UserInfo.FilterSamples)
                 {
                     if (ifGroupChecked == true) {
                         target = sample + "_AVFC";
@@ -64,10 +64,9 @@ namespace ExcelAddIn1.ViewModel
                     }
 
 
-                    var grouped2 = dt.DefaultView.ToTable(false, taxon, target);
                     // Every row is kept, so two rows that have the same taxon and the same count
                     // both add to the sum.
-                    var grouped = grouped2.DefaultView.ToTable(false,taxon, target);
+                    var grouped = dt.DefaultView.ToTable(false, taxon, target);
 
                     var newTable = grouped.Clone();
 

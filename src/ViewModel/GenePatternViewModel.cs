@@ -35,7 +35,7 @@ namespace ExcelAddIn1.ViewModel
         public GenePatternViewModel()
         {
             PopulateSamples();
-            PopulateCountries();
+            PopulateOperators();
             Conditions = new ObservableCollection<ConditionModel>();
             AddCondition();
             AddCondition();
@@ -141,12 +141,12 @@ namespace ExcelAddIn1.ViewModel
             }
         }
 
-        private List<string> CustomerCities;
+        private List<string> operators;
         public List<string> ComboBoxItemsSource
         {
             get
             {
-                return this.CustomerCities;
+                return this.operators;
             }
         }
 
@@ -154,12 +154,12 @@ namespace ExcelAddIn1.ViewModel
         /// These are the comparison operators offered for each condition and are inserted verbatim
         /// into the Select expression.
         /// </summary>
-        private void PopulateCountries()
+        private void PopulateOperators()
         {
-            CustomerCities = new List<string>();
-            CustomerCities.Add("<");
-            CustomerCities.Add(">");
-            CustomerCities.Add("=");
+            operators = new List<string>();
+            operators.Add("<");
+            operators.Add(">");
+            operators.Add("=");
         }
 
         public class ConditionModel : NotificationObject

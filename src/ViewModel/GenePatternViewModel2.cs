@@ -17,13 +17,13 @@ namespace ExcelAddIn1.ViewModel
     public class GenePatternViewModel2 : NotificationObject
     {
         private List<string> Samples;
-        private List<string> CustomerCities;
+        private List<string> operators;
         public ObservableCollection<ConditionModel> Conditions { get; set; }
 
         public GenePatternViewModel2()
         {
             PopulateSamples();
-            PopulateCountries();
+            PopulateOperators();
             // The list starts with two conditions because a pattern compares neighbouring pairs
             // and needs at least two; DelCondition will not go below two.
             Conditions = new ObservableCollection<ConditionModel>();
@@ -69,16 +69,11 @@ namespace ExcelAddIn1.ViewModel
             var report = Globals.ExDEGAAddIn.CurrentReport;
             var table = report.GetDataTable();
             string expression = string.Empty;
-            String[] conditions = new String[Conditions.Count];
-            for (int i = 0; i < Conditions.Count; i++)
-            {
-                conditions[i] = Conditions[i].Pattern;
-            }
-            int lenght = conditions.Length;
+            int count = Conditions.Count;
 
-            for (int i = 0; i < (lenght - 1); i++)
+            for (int i = 0; i < (count - 1); i++)
             {
-                if (i != (lenght - 2))
+                if (i != (count - 2))
                 {
                     expression = expression + "[" + Conditions[i].SampleName + "_Avg_NRC_Log2]" + Conditions[i].Pattern;
                     expression = expression + "[" + Conditions[i + 1].SampleName + "_Avg_NRC_Log2]";
@@ -93,8 +88,8 @@ namespace ExcelAddIn1.ViewModel
             // Select throws if a column like "<sample>_Avg_NRC_Log2" does not exist. The matching
             // primary keys are then applied as a key filter.
             DataRow[] selected = table.Select(expression);
-            var rowarray = selected.AsEnumerable().Select(r => r.Field<string>(report.PrimaryKey)).ToList();
-            Globals.ExDEGAAddIn.CurrentReport.FilterWithKey(rowarray.ToArray(), true);
+            var keys = selected.AsEnumerable().Select(r => r.Field<string>(report.PrimaryKey)).ToList();
+            Globals.ExDEGAAddIn.CurrentReport.FilterWithKey(keys.ToArray(), true);
         }
 
 
@@ -131,15 +126,15 @@ namespace ExcelAddIn1.ViewModel
 
         public List<string> ComboBoxItemsSource
         {
-            get { return CustomerCities; }
+            get { return operators; }
         }
 
-        private void PopulateCountries()
+        private void PopulateOperators()
         {
-            CustomerCities = new List<string>();
-            CustomerCities.Add("<");
-            CustomerCities.Add(">");
-            CustomerCities.Add("=");
+            operators = new List<string>();
+            operators.Add("<");
+            operators.Add(">");
+            operators.Add("=");
         }
 
         public class ConditionModel : NotificationObject

@@ -33,7 +33,7 @@ namespace ExcelAddIn1.ViewModel
         {
             BaseReport_meta report = Globals.ExDEGAAddIn.CurrentReport;
             Range range = null;
-            Range columnrange = null;
+            Range usedRange = null;
             if (String.IsNullOrEmpty(KeySearch))
             {
                 MessageBox.Show("검색 정보를 넣어주세요.");
@@ -48,12 +48,12 @@ namespace ExcelAddIn1.ViewModel
                     // All data is shown first so that Find sees every row, including rows hidden
                     // by an earlier filter.
                     report.FilterAllData(true);
-                    columnrange = report.Sheet.UsedRange;
-                    range = columnrange.Find(KeySearch, Type.Missing, Type.Missing, XlLookAt.xlPart);
+                    usedRange = report.Sheet.UsedRange;
+                    range = usedRange.Find(KeySearch, Type.Missing, Type.Missing, XlLookAt.xlPart);
                     List<int> ks = new List<int>();
                     // Find wraps around to the first hit, so the loop stops when it comes back to
                     // this address.
-                    string first = (string)range.get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing);
+                    string first = range.get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing);
                     do
                     {
                         // Rows 1 and 2 are skipped and each hit is recorded as a zero-based offset
@@ -64,11 +64,11 @@ namespace ExcelAddIn1.ViewModel
                             ks.Add(range.Row - 2);
                         }
                         // Each hit is released once the next one is found.
-                        Range next = columnrange.FindNext(range);
+                        Range next = usedRange.FindNext(range);
                         Marshal.ReleaseComObject(range);
                         range = next;
                     }
-                    while ((string)range.get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing) != first);
+                    while (range.get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing) != first);
                     MessageBoxResult mbr = MessageBox.Show("Match Count: " + ks.Count, "찾기 결과", MessageBoxButton.YesNo);
                     if (mbr == MessageBoxResult.Yes)
                     {
@@ -94,8 +94,8 @@ namespace ExcelAddIn1.ViewModel
                     Globals.ExDEGAAddIn.Application.ScreenUpdating = true;
                     if (range != null)
                         Marshal.ReleaseComObject(range);
-                    if (columnrange != null)
-                        Marshal.ReleaseComObject(columnrange);
+                    if (usedRange != null)
+                        Marshal.ReleaseComObject(usedRange);
                 }
             }
         }

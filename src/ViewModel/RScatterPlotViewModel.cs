@@ -19,7 +19,7 @@ namespace ExcelAddIn1.ViewModel
     public class RScatterPlotViewModel : NotificationObject
     {
         private Stream docStream;
-        private Uri filename = null;
+        private Uri webAddress = null;
         private bool start_worker = false;
         private BackgroundWorker worker = new BackgroundWorker();
         private readonly CollectionView compareEntries;
@@ -50,11 +50,11 @@ namespace ExcelAddIn1.ViewModel
         {
             get
             {
-                return this.filename;
+                return this.webAddress;
             }
             set
             {
-                this.filename = value;
+                this.webAddress = value;
                 RaisePropertyChanged("WebAddress");
             }
         }
@@ -116,16 +116,14 @@ namespace ExcelAddIn1.ViewModel
         public DataTable GetData()
         {
             BaseReport_meta report = Globals.ExDEGAAddIn.CurrentReport;
-            string original = report.GetControlName(this.CompareName);
-            string external = report.GetExternalName(this.CompareName);
-            string field11 = original; //control
-            string field22 = external; //sample
+            string control = report.GetControlName(this.CompareName);
+            string sample = report.GetExternalName(this.CompareName);
             DataView view = new DataView(report.GetDataTable());
             // ToTable with distinct set to false keeps every row, including duplicates; every
             // listed column name must exist in the report table.
-            DataTable selected = view.ToTable("Selected", false, "ID", "Gene Symbol", field11, field22);
-            selected.Columns[field11].ColumnName = "Control";
-            selected.Columns[field22].ColumnName = "Sample";
+            DataTable selected = view.ToTable("Selected", false, "ID", "Gene Symbol", control, sample);
+            selected.Columns[control].ColumnName = "Control";
+            selected.Columns[sample].ColumnName = "Sample";
             return selected;
         }
 

@@ -432,10 +432,10 @@ namespace ExcelAddIn1.ViewModel
 
 			SfChart chart = sender as SfChart;
 
-			var segmentItem = e.SelectedSegment.Item as List<object>;
+			var segmentItems = e.SelectedSegment.Item as List<object>;
 			// SelectedIndex indexes the item list of the selected segment, not of the whole
 			// series.
-			var segmentitem = segmentItem[e.SelectedIndex] as ScatterModel;
+			var point = segmentItems[e.SelectedIndex] as ScatterModel;
 
 			var report = Globals.ExDEGAAddIn.CurrentReport;
 			var table = report.GetDataTable();
@@ -447,10 +447,10 @@ namespace ExcelAddIn1.ViewModel
 
 			// The columns Update draws the points from; the point's doubles are compared as they
 			// are, so the clicked point always finds its row.
-			string xernal_id = report.GetHeaderName(controlName, BaseReport_meta.HEADERTYPE.Taxonomy);
-			string rxernal_id = report.GetHeaderName(externalName, BaseReport_meta.HEADERTYPE.Taxonomy);
+			string control_header = report.GetHeaderName(controlName, BaseReport_meta.HEADERTYPE.Taxonomy);
+			string sample_header = report.GetHeaderName(externalName, BaseReport_meta.HEADERTYPE.Taxonomy);
 
-			DataRow[] dataRows = table.AsEnumerable().Where(r => r.Field<double>(xernal_id) == segmentitem.XValue && r.Field<double>(rxernal_id) == segmentitem.YValue).ToArray();
+			DataRow[] dataRows = table.AsEnumerable().Where(r => r.Field<double>(control_header) == point.XValue && r.Field<double>(sample_header) == point.YValue).ToArray();
 
 
 			LineRectangleAnnotation rectangle = new LineRectangleAnnotation();
@@ -482,14 +482,14 @@ namespace ExcelAddIn1.ViewModel
 				text = (string)dataRows[0][report.PrimaryKey];
 			}
 			rectangle.Text = text;
-			rectangle.X1 = segmentitem.XValue;
+			rectangle.X1 = point.XValue;
 			// Y1 is moved by the 20-pixel offset so the box sits away from the point; AddLine then
 			// links the box to the point.
-			rectangle.Y1 = segmentitem.YValue - y3value;
+			rectangle.Y1 = point.YValue - y3value;
 			rectangle.X2 = (double)rectangle.X1 + x2Value;
 			rectangle.Y2 = (double)rectangle.Y1 + y2Value;
 
-			rectangle.AddLine(chart, segmentitem.XValue, segmentitem.YValue);
+			rectangle.AddLine(chart, point.XValue, point.YValue);
 
 			chart.Annotations.Add(rectangle);
 		}
@@ -536,11 +536,11 @@ namespace ExcelAddIn1.ViewModel
 				string controlName = report.GetControlName(selectedCompareKey);
 				string externalName = report.GetExternalName(selectedCompareKey);
 
-				string xernal_id = report.GetHeaderName(controlName, BaseReport_meta.HEADERTYPE.Taxonomy);
-				string rxernal_id = report.GetHeaderName(externalName, BaseReport_meta.HEADERTYPE.Taxonomy);
+				string control_header = report.GetHeaderName(controlName, BaseReport_meta.HEADERTYPE.Taxonomy);
+				string sample_header = report.GetHeaderName(externalName, BaseReport_meta.HEADERTYPE.Taxonomy);
 
-				double dataX = (double)dataRows[0][xernal_id];
-				double dataY = (double)dataRows[0][rxernal_id];
+				double dataX = (double)dataRows[0][control_header];
+				double dataY = (double)dataRows[0][sample_header];
 
 				LineRectangleAnnotation rectangle = new LineRectangleAnnotation();
 				rectangle.CoordinateUnit = CoordinateUnit.Axis;

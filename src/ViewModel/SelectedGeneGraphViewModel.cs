@@ -35,9 +35,9 @@ namespace ExcelAddIn1.ViewModel
 			var report = Globals.ExDEGAAddIn.CurrentReport;
 			if (report == null) return;
 
-			IReportGeneGraph grapg_avail;
+			IReportGeneGraph geneGraphReport;
 
-			if ((grapg_avail = (report as IReportGeneGraph)) == null)
+			if ((geneGraphReport = (report as IReportGeneGraph)) == null)
 			{
 				MessageBox.Show("이 레포트는 유전자 그래프가 지원되지 않습니다.", "ExDEGA", MessageBoxButton.OK, MessageBoxImage.Asterisk);
 				return;
@@ -51,7 +51,7 @@ namespace ExcelAddIn1.ViewModel
 			// Must be loaded before RemoveAll, since the predicate reads it.
 			matchingGenes = report.GetKeyData(false);
 
-			IDs.RemoveAll(IsNullOrEmpty);
+			IDs.RemoveAll(IsBlankOrUnknown);
 
 			if (IDs.Count > 0)
 			{
@@ -59,9 +59,7 @@ namespace ExcelAddIn1.ViewModel
 			}
 			else
 			{
-				IReportGeneGraph report2 = (report as IReportGeneGraph);
-
-				MessageBox.Show(report2.ErrorMessage, "ExDEGA", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+				MessageBox.Show(geneGraphReport.ErrorMessage, "ExDEGA", MessageBoxButton.OK, MessageBoxImage.Asterisk);
 
 			}
 		}
@@ -70,7 +68,7 @@ namespace ExcelAddIn1.ViewModel
 		/// True removes the entry: blank lines and IDs not in the report's keys are dropped;
 		/// matching is exact and case-sensitive.
 		/// </summary>
-		private static bool IsNullOrEmpty(string s)
+		private static bool IsBlankOrUnknown(string s)
 		{
 			return ((string.IsNullOrEmpty(s) || string.IsNullOrWhiteSpace(s)) || !matchingGenes.Contains(s));
 		}

@@ -326,7 +326,6 @@ namespace ExcelAddIn1.ViewModel
             var report = Globals.ExDEGAAddIn.CurrentReport;
             var table = report.GetDataTable();
 
-            var dataview = new DataView(report.GetDataTable());
             string compare = this.SelectedValue;
 
             this.Title = compare;
@@ -339,7 +338,7 @@ namespace ExcelAddIn1.ViewModel
             // The X range is made symmetric around zero with one unit of margin. For example, a
             // CLR minimum of -3.7 and maximum of 5.2 floor to -4 and 5, so the range becomes -6 to
             // 6.
-            var xabs = (float)Math.Max( Math.Abs(this.XMinimum),Math.Abs(this.XMaximum))+1;
+            var xabs = Math.Max( Math.Abs(this.XMinimum),Math.Abs(this.XMaximum))+1;
 
             this.XMinimum = -xabs;
             this.XMaximum = xabs;
@@ -351,7 +350,6 @@ namespace ExcelAddIn1.ViewModel
             // = 3.
             this.YMaximum = (float)Math.Log10(Math.Floor(table.AsEnumerable().Select(r => r.Field<double>(compare + "_W")).Max())+100);
 
-            List<int> iList = new List<int>();
             string expression = "";
             // Invariant culture keeps the decimal point a dot in the DataTable filter whatever the
             // user's locale. The brackets allow column names that contain spaces or symbols.
@@ -468,7 +466,7 @@ namespace ExcelAddIn1.ViewModel
                 // value offsets the label by that many pixels.
                 var y0 = sfChart.ValueToPoint(sfChart.SecondaryAxis, 0);
                 y0 = y0 + 20;
-                var y0Report = sfChart.PointToValue(sfChart.SecondaryAxis, new Point(0, y0));
+                var y0Value = sfChart.PointToValue(sfChart.SecondaryAxis, new Point(0, y0));
                 string geneSymbol = dRows[0][report.GetGeneSymbol()] as string;
                 // An empty or missing symbol falls back to the primary key, so the label text is
                 // never empty.
@@ -482,7 +480,7 @@ namespace ExcelAddIn1.ViewModel
 
                 shapeAnnotation.Text = geneSymbol;
                 shapeAnnotation.X1 = x;
-                shapeAnnotation.Y1 = y- y0Report;
+                shapeAnnotation.Y1 = y- y0Value;
                 shapeAnnotation.X2 = (double)shapeAnnotation.X1 + x2;
                 shapeAnnotation.Y2 = (double)shapeAnnotation.Y1 + y2;
                 shapeAnnotation.AddLine(sfChart, x, y);
@@ -498,8 +496,7 @@ namespace ExcelAddIn1.ViewModel
             SfChart sfChart = sender as SfChart;
             // The selected item is read from the segment's item list at SelectedIndex, so that
             // list must be a List<object>.
-            var key = (e.SelectedSegment.Item as List<object>)[e.SelectedIndex];
-            var point = key as ScatterModel;
+            var point = (e.SelectedSegment.Item as List<object>)[e.SelectedIndex] as ScatterModel;
 
             var report = Globals.ExDEGAAddIn.CurrentReport;
             var table = report.GetDataTable();
@@ -537,7 +534,7 @@ namespace ExcelAddIn1.ViewModel
 
                 var y0 = sfChart.ValueToPoint(sfChart.SecondaryAxis, 0);
                 y0 = y0 + 20;
-                var y0Report = sfChart.PointToValue(sfChart.SecondaryAxis, new Point(0, y0));
+                var y0Value = sfChart.PointToValue(sfChart.SecondaryAxis, new Point(0, y0));
                 string geneSymbol = dRows[0][report.GetGeneSymbol()] as string;
                 if (string.IsNullOrEmpty(geneSymbol))
                 {
@@ -546,7 +543,7 @@ namespace ExcelAddIn1.ViewModel
 
                 shapeAnnotation.Text = geneSymbol;
                 shapeAnnotation.X1 = point.XValue;
-                shapeAnnotation.Y1 = point.YValue - y0Report;
+                shapeAnnotation.Y1 = point.YValue - y0Value;
                 shapeAnnotation.X2 = (double)shapeAnnotation.X1 + x2;
                 shapeAnnotation.Y2 = (double)shapeAnnotation.Y1 + y2;
                 shapeAnnotation.AddLine(sfChart, point.XValue, point.YValue);

@@ -28,7 +28,6 @@ namespace ExcelAddIn1.Models.Version3
 
                 int count = 0;
                 string[] alphas = new string[] { "A", "B", "C", "D" };
-                string value = string.Empty;
 
                 RegionData item = null;
                 Hashtable hash = null;
