@@ -190,8 +190,6 @@ namespace Microsoft.Office.Interop.Excel
             Raise(() => AfterCalculate?.Invoke());
         }
 
-        private delegate void Handler();
-
         /// <summary>Runs event handlers unless events are off; a handler that throws is reported and the host goes on.</summary>
         internal void Raise(Action raise)
         {

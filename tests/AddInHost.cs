@@ -50,8 +50,8 @@ namespace ExcelAddIn1.Tests
                 {
                     if (form.GetType().Name == "MessageBoxForm")
                     {
-                        var text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                        shown.Add(text?.GetValue(form) as string);
+                        var textField = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                        shown.Add(textField?.GetValue(form) as string);
                         form.Close();
                         break;
                     }

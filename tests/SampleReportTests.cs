@@ -16,7 +16,7 @@ namespace ExcelAddIn1.Tests
             var report = AddInHost.OpenReport(AddInHost.Excel.OpenWorkbook(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "sample-report.json")));
 
             Assert.True(report.IsOpenSuccessed);
-            Assert.Equal(2, (int)report.GetGeneSymbolPos().Column);
+            Assert.Equal(2, report.GetGeneSymbolPos().Column);
             Assert.Equal("ASV2", report.GetGeneSymbolWithID("id2"));
             Assert.Equal(new[] { "id3" }, report.GetIDListWithGeneSymbol(new List<string> { "asv3" }));
             var ranks = new[] { "phylum", "class", "order", "family", "genus", "species" };
